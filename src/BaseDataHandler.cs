@@ -325,14 +325,8 @@ public abstract class BaseDataHandler<T> : IDataHandler
 	{
 		lock (_runningTasksLock)
 		{
-			// Tasks are only asked to cancel; continuations already attached may still run.
-			for (var i = 0; i < _runningTasks.Count; i++)
-			{
-				if (_runningTasks[i] != null)
-				{
-					_runningTasks[i].TrySetCanceled();
-				}
-			}
+			// A running Task cannot be cancelled from outside: the tasks are only forgotten, and
+			// continuations already attached still run.
 			_runningTasks.Clear();
 		}
 	}

@@ -477,7 +477,7 @@ public class CardBuilderNew : Singleton<CardBuilderNew>
 
 		foreach (Friend f in FriendManager.Instance.Friendsx) {
 			// Each insert at 0 puts requests in reverse order of the friend list.
-			if (f.State == FriendState.WANTSTOBEFRIENDS)
+			if (f.State == FriendState.INCOMING)
 				tempData.Insert (0, new FriendRequestCardData (f));
 		}
 

@@ -34,6 +34,7 @@ public class ContentScroll : ScrollRect
     private int layoutDisableTimer;
 
     public int GetCurrentStartIndex { get { return currentStartIndex - 1; } }
+    public float GetScrolledAmount { get { return content.anchoredPosition.y; } }
 
     private VerticalLayoutGroup LayoutGroup { get
         {

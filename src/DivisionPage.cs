@@ -72,11 +72,11 @@ public class DivisionPage : Page
 			int pointsFromPromotion = season.PromotionLimit - season.Points;
 			if (pointsFromPromotion == 1)
 			{
-                DivSubHeader.text = Singleton<LanguageManager>.Instance.GetString("PAGE_DIVISION_POINT_FROM_PROMOTION").Replace("{division}",Singleton<LanguageManager>.Instance.GetString(DivisionManager.Divisions.First(x => x.Index == (season.Division+1)).NameString)).ToUpper();
+                DivSubHeader.text = Singleton<LanguageManager>.Instance.GetString("PAGE_DIVISION_POINT_FROM_PROMOTION").Replace("{division}",Singleton<LanguageManager>.Instance.GetString(DivisionManager.Divisions.First(x => x.Index == (season.Division-1)).NameString)).ToUpper();
 			}
 			else
 			{
-                DivSubHeader.text = Singleton<LanguageManager>.Instance.GetString("PAGE_DIVISION_POINTS_FROM_PROMOTION").Replace("{points}", pointsFromPromotion.ToString()).Replace("{division}", Singleton<LanguageManager>.Instance.GetString(DivisionManager.Divisions.First(x => x.Index == (season.Division + 1)).NameString)).ToUpper();
+                DivSubHeader.text = Singleton<LanguageManager>.Instance.GetString("PAGE_DIVISION_POINTS_FROM_PROMOTION").Replace("{points}", pointsFromPromotion.ToString()).Replace("{division}", Singleton<LanguageManager>.Instance.GetString(DivisionManager.Divisions.First(x => x.Index == (season.Division - 1)).NameString)).ToUpper();
 			}
 		}
 		else if (hasRelegation == true && season.Points < season.RelegationLimit)
@@ -84,11 +84,11 @@ public class DivisionPage : Page
 			int pointsFromDemotion= season.RelegationLimit - season.Points;
 			if (pointsFromDemotion == 1)
 			{
-				DivSubHeader.text = Singleton<LanguageManager>.Instance.GetString("PAGE_DIVISION_POINT_FROM_AVOID_RELEGATION").Replace("{division}",Singleton<LanguageManager>.Instance.GetString(DivisionManager.Divisions.First(x => x.Index == (season.Division - 1)).NameString)).ToUpper();
+				DivSubHeader.text = Singleton<LanguageManager>.Instance.GetString("PAGE_DIVISION_POINT_FROM_AVOID_RELEGATION").Replace("{division}",Singleton<LanguageManager>.Instance.GetString(DivisionManager.Divisions.First(x => x.Index == (season.Division + 1)).NameString)).ToUpper();
 			}
 			else
 			{
-				DivSubHeader.text = Singleton<LanguageManager>.Instance.GetString("PAGE_DIVISION_POINTS_FROM_AVOID_RELEGATION").Replace("{points}", pointsFromDemotion.ToString()).Replace("{division}", Singleton<LanguageManager>.Instance.GetString(DivisionManager.Divisions.First(x => x.Index == (season.Division - 1)).NameString)).ToUpper();
+				DivSubHeader.text = Singleton<LanguageManager>.Instance.GetString("PAGE_DIVISION_POINTS_FROM_AVOID_RELEGATION").Replace("{points}", pointsFromDemotion.ToString()).Replace("{division}", Singleton<LanguageManager>.Instance.GetString(DivisionManager.Divisions.First(x => x.Index == (season.Division + 1)).NameString)).ToUpper();
 			}
 		}
     }

@@ -117,8 +117,8 @@ public class LanguageManager : DataManager<LanguageManager>
             "languages",
             typeof(Language).Name,
             new LanguageProxy(),
-            itemIsTheSame: (a, b) => { return a.Id == b.Id; },
-            refreshInterval: DataRefreshTimes.LANGUAGES);
+            equalComparer: (a, b) => { return a.Id == b.Id; },
+            refreshRule: DataRefreshTimes.LANGUAGES);
 
         // Use new data automatically rith away, since it is important to refresh language when available
         _languageHandler.AutoUseNewData = true;
@@ -142,16 +142,18 @@ public class LanguageManager : DataManager<LanguageManager>
     public override void RefreshData(Action<bool> onDoneInitializing = null)
     {
         // Languages depend on the user's chosen language. With no user yet, the refresh is
-        // postponed until OnUserUpdated fires.
+        // postponed until OnUserUpdated fires and the caller is told false now.
         if (Singleton<UserManager>.Instance.CurrentUser == null)
         {
             _initializeOnUserUpdated = true;
+            if (onDoneInitializing != null) onDoneInitializing(false);
         }
         else
         {
             base.RefreshData((success) =>
             {
                 OnLanguagesUpdated();
+                if (onDoneInitializing != null) onDoneInitializing(success);
             });
         }
     }
@@ -423,7 +425,7 @@ public class LanguageManager : DataManager<LanguageManager>
 		// This matches a tag such as "[03-02-2020,I]": a dd-MM-yyyy date, a comma, then letters
 		// naming the format code.
 		string pattern = "\\[(\\d+\\-\\d+\\-\\d+),([a-zA-Z]+)\\]";
-		Match m = Regex.Match(input, pattern);
+		System.Text.RegularExpressions.Match m = Regex.Match(input, pattern);
 		if (m.Success)
         {
             // The pattern has two capture groups, so a successful match has three groups including

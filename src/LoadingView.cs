@@ -60,7 +60,7 @@ public class LoadingView : BaseView
 		{
 			yield return null;
 		}
-		if ( ConnectionManager.Instance.GoogleConnection == GoogleConnectionState.Disconnected )
+		if ( ConnectionManager.Instance.GoogleConnection == GoogleConnectionState.NoConnection )
 		{
 			ConnectionError.gameObject.SetActive ( true );
 			// Once shown, the error stays until a connection is made, even if the state returns to

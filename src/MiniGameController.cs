@@ -126,7 +126,7 @@ public class MiniGameController : MonoBehaviour {
             foreach (IMiniGameFlowComponent inflow in _instantiatedFlows)
             {
                 CanvasGroup flowgroup;
-                flowgroup = (inflow.MainTransform as MonoBehaviour).GetComponent<CanvasGroup>();
+                flowgroup = inflow.MainTransform.GetComponent<CanvasGroup>();
                 flowgroup.alpha = 0;
                 flowgroup.blocksRaycasts = false;
                 flowgroup.interactable = false;
@@ -155,7 +155,7 @@ public class MiniGameController : MonoBehaviour {
             flow.PreloadResources(MiniGameData, Context);
 
             CanvasGroup group;
-            group = (flow.MainTransform as MonoBehaviour).GetComponent<CanvasGroup>();
+            group = flow.MainTransform.GetComponent<CanvasGroup>();
             group.alpha = 0;
             group.blocksRaycasts = false;
             group.interactable = false;
@@ -236,7 +236,7 @@ public class MiniGameController : MonoBehaviour {
 
     IEnumerator FadeFlow(IMiniGameFlowComponent flow, bool toVisible, System.Action doneAction = null)
     {
-        CanvasGroup group = (flow.MainTransform as MonoBehaviour).GetComponent<CanvasGroup>();
+        CanvasGroup group = flow.MainTransform.GetComponent<CanvasGroup>();
 
         if(toVisible)
         {

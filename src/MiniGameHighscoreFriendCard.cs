@@ -61,7 +61,7 @@ public class MiniGameHighscoreFriendCard : MonoBehaviour
         var name = score.FullName;
         var verified = score.IsVerified;
         var imageUrl = score.ImageUrlFull;
-        Init(score.UserId, score.MiniGameId, index, name, ((score.Rank > 0 ? score.Rank : (index + 1)).ToString() + "."), verified, imageUrl, _backgroundColor, Singleton<LanguageManager>.Instance.FormatNumberValue(score.Score), true, false);
+        Init(score.UserId, score.MiniGameId, index, name, ((score.Rank > 0 ? score.Rank : (index + 1)).ToString() + "."), verified, imageUrl, _backgroundColor, Singleton<LanguageManager>.Instance.FormatNumberValue(score.Score, 0), true, false);
     }
 
     public void Init(System.Guid _userId, System.Guid _minigameid, int _index, string _name, string _ranking, bool _isVerified, string _imageUrl, Color _backgroundColor, string _highscore, bool _canClick, bool _canPoke, AnalyticsKeys.LabelExperiment _experiment = AnalyticsKeys.LabelExperiment.Standard)

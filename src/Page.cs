@@ -1,4 +1,4 @@
-using Footer;
+using static Footer;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

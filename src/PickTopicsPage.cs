@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Think.Data.Models;
 using Think.Analytics;
-using Think.Util;
+using Think.Utilities;
 using UnityEngine;
 using UnityEngine.Analytics;
 using UnityEngine.UI;

@@ -1,5 +1,5 @@
 using Newtonsoft.Json;
-using RestKit;
+using P31RestKit;
 using System.Linq;
 using Think.Data.Models;
 using Think.Analytics;

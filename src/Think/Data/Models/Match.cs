@@ -360,7 +360,7 @@ namespace Think.Data.Models {
 
 		private void SetRandomPossessionFromType(IEnumerable<Player> players, PlayerType type) {
 			this.State.InPossession = players
-				.Where(x => (int)x.Position >= (int)type && (int)x.Position < (int)type + 5 && x.Position < Position.CF)
+				.Where(x => (int)x.Position >= (int)type && (int)x.Position < (int)type + 5 && x.Position < Position.Sub1)
 				.OrderBy(x => Guid.NewGuid())
 				.FirstOrDefault().Id;
 		}

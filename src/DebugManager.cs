@@ -1,0 +1,35 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// The game's log, and the debug mode that shows extra features (off unless set in the scene).
+/// </summary>
+public class DebugManager : Singleton<DebugManager>
+{
+    [SerializeField] bool _isDebug;
+
+    public static void Log(object message)
+    {
+        Debug.Log(message);
+    }
+
+    public static void LogWarning(object message)
+    {
+        Debug.LogWarning(message);
+    }
+
+    public bool IsDebug()
+    {
+        return _isDebug;
+    }
+
+    public void AddHandlerRefreshDataContinous(string handlerName, bool didRefresh, TimeSpan timeUntilNextRefresh)
+    {
+        Log(handlerName + " continuous refresh: " + (didRefresh ? "refreshed" : "not due") + ", next in " + timeUntilNextRefresh);
+    }
+
+    public void AddHandlerRefreshDataAfterStartup(string handlerName, bool didRefresh, TimeSpan timeUntilNextRefresh)
+    {
+        Log(handlerName + " refresh after startup: " + (didRefresh ? "refreshed" : "not due") + ", next in " + timeUntilNextRefresh);
+    }
+}

@@ -1,0 +1,13 @@
+using Think.Data.Models;
+
+/// <summary>
+/// A friend card marked as a request from that player; opens the player's profile, where the
+/// request is answered.
+/// </summary>
+public class FriendRequestCardData : FriendCardData
+{
+    public FriendRequestCardData(Friend friend) : base(friend)
+    {
+        TopRightCornerText = "<upper><language-string>CARD_FRIEND_REQUEST";
+    }
+}

@@ -1,0 +1,39 @@
+using Think.Data.Models;
+using UnityEngine.UI;
+
+/// <summary>
+/// The profile page of a user: the current user's own page, or a friend's (or any player's) as the
+/// Friend record holds them.
+/// </summary>
+public class UserPage : Page
+{
+    /// <summary>
+    /// Where the page opens; Last keeps it where the user last left it.
+    /// </summary>
+    public enum UserPageEntry
+    {
+        Last
+    }
+
+    public Text TeamName;
+    public Text Status;
+    public RawImage ProfileImage;
+
+    public void Show(User user)
+    {
+        Header.text = user.FullName;
+        TeamName.text = user.TeamName;
+        Status.text = string.Empty;
+        Singleton<ImageManager>.Instance.GetImageStaqndard(user.ImageUrlFull, ImageSetting.IsProfileImage, ProfileImage);
+        ContentLoaded();
+    }
+
+    public void Show(Friend friend)
+    {
+        Header.text = friend.FullName;
+        TeamName.text = friend.TeamName;
+        Status.text = friend.OnlineState();
+        Singleton<ImageManager>.Instance.GetImageStaqndard(friend.ImageUrlFull, ImageSetting.IsProfileImage, ProfileImage);
+        ContentLoaded();
+    }
+}

@@ -1,0 +1,125 @@
+// Stand-in of the game's own server (which cannot be had): sign-in, the user and its economy,
+// push devices and location.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+using Newtonsoft.Json.Linq;
+using Think.Data.Models;
+
+namespace GameServer
+{
+    /// <summary>
+    /// The account/, users/, economy/, notifications/ and location/ routes.
+    /// No in-app purchase can be made here: the economy's purchase routes are not served (a call
+    /// to them fails, so nothing is paid), and saving CanCustomizePlayers, which unlocks by
+    /// paying, is refused (unpaid) like every attribute a user may not set on itself.
+    /// </summary>
+    static class AccountRoutes
+    {
+        /// <summary>
+        /// The attributes users/UpdateUser lets a user set on itself.
+        /// </summary>
+        static readonly string[] Settable = { "FirstName", "LastName", "CountryId", "LanguageId", "FavoriteClub", "QuestionLanguages", "ShirtHome", "ShortsHome", "ShirtAway", "ShortsAway", "ImageUrl" };
+
+        public static void Add(Dictionary<string, Func<Call, object>> routes)
+        {
+            // The device's guest user, made on the install's first sign-in.
+            routes["account/GuestLogin"] = c =>
+            {
+                var installId = c.Get<Guid>("installId");
+                Guid userId;
+                var user = c.Store.Installs.TryGetValue(installId, out userId) ? c.Store.UserById(userId) : null;
+                if (user == null)
+                {
+                    user = c.Store.NewGuest();
+                    c.Store.Installs[installId] = user.Id;
+                }
+                return SignIn(c.Store, user);
+            };
+            routes["account/FacebookLogin"] = c =>
+            {
+                Guid userId;
+                return c.Store.FacebookLogins.TryGetValue(c.Get<string>("facebookToken") ?? string.Empty, out userId) ? SignIn(c.Store, c.Store.UserById(userId)) : null;
+            };
+            routes["account/IsFacebookUsed"] = c => c.Store.FacebookLogins.ContainsKey(c.Get<string>("facebookToken") ?? string.Empty);
+
+            routes["users/GetUser"] = c => c.Me;
+            routes["users/GetSeason"] = c => c.Me.CurrentSeason;
+            routes["users/UpdateUser"] = c =>
+            {
+                var attribute = c.Get<string>("attribute");
+                if (!Settable.Contains(attribute))
+                {
+                    return null;
+                }
+                var property = typeof(User).GetProperty(attribute);
+                property.SetValue(c.Me, c.Get<JToken>("value").ToObject(property.PropertyType));
+                return c.Me;
+            };
+            routes["users/IsEmailAvailable"] = c => EmailIsFree(c.Store, c.Get<string>("email"));
+            // Links an email and password to the user; null when the email is taken.
+            routes["users/AddLogin"] = c =>
+            {
+                var email = c.Get<string>("email");
+                if (string.IsNullOrEmpty(email) || !EmailIsFree(c.Store, email))
+                {
+                    return null;
+                }
+                c.Me.Email = email;
+                c.Store.PasswordHashes[c.Me.Id] = Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(c.Get<string>("password") ?? string.Empty)));
+                return c.Me;
+            };
+            // The stand-in cannot ask Facebook about the key: it links any key no other user has.
+            routes["users/AddFacebookLoginAndUpdateUser"] = c =>
+            {
+                var key = c.Get<string>("providerKey");
+                Guid owner;
+                if (string.IsNullOrEmpty(key) || (c.Store.FacebookLogins.TryGetValue(key, out owner) && owner != c.Me.Id))
+                {
+                    return false;
+                }
+                c.Store.FacebookLogins[key] = c.Me.Id;
+                c.Me.FacebookConnect = true;
+                c.Me.FirstName = c.Get<string>("firstName");
+                c.Me.LastName = c.Get<string>("lastName");
+                return true;
+            };
+
+            routes["economy/GetEconomy"] = c => c.Me.Economy;
+            routes["economy/GetTransactions"] = c =>
+            {
+                List<TransactionVirtual> transactions;
+                return c.Store.Transactions.TryGetValue(c.Me.Id, out transactions) ? transactions : new List<TransactionVirtual>();
+            };
+
+            routes["notifications/RegisterDevice"] = c =>
+            {
+                var installId = c.Get<Guid>("installationId");
+                c.Store.Devices[installId] = new Device { UserId = c.Me.Id, Platform = c.Get<string>("platform"), UUID = installId.ToString(), DeviceId = installId.ToString(), PushId = c.Get<string>("pushHandle") };
+                return true;
+            };
+            routes["notifications/UnregisterDevice"] = c =>
+            {
+                var installId = c.Get<Guid>("installationId");
+                Device device;
+                return c.Store.Devices.TryGetValue(installId, out device) && device.UserId == c.Me.Id && c.Store.Devices.Remove(installId);
+            };
+
+            // Where the caller's address is, when the store knows it.
+            routes["location/GetLocation"] = c => c.Store.Locations.Find(x => x.IP == c.Address);
+        }
+
+        static AuthenticationManager.TokenInfo SignIn(Store store, User user)
+        {
+            List<AuthRoles> roles;
+            return new AuthenticationManager.TokenInfo { Token = store.NewToken(user), UserId = user.Id, Roles = store.Roles.TryGetValue(user.Id, out roles) ? roles : new List<AuthRoles>() };
+        }
+
+        static bool EmailIsFree(Store store, string email)
+        {
+            return !store.Users.Any(x => string.Equals(x.Email, email, StringComparison.OrdinalIgnoreCase));
+        }
+    }
+}
