@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using DiagnosticListener = System.Diagnostics.DiagnosticListener;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -20,11 +21,39 @@ public class Host
     /// <summary>Simulated seconds run after each command, so its effect shows.</summary>
     public float SettleSeconds = 0.5f;
 
+    /// <summary>The game's HTTP requests in flight: a frame waits for their replies, as they would
+    /// arrive within a frame or two on a device, however slow this machine is.</summary>
+    static int _requestsInFlight;
+
+    static Host()
+    {
+        DiagnosticListener.AllListeners.Subscribe(new Observer<DiagnosticListener>(listener =>
+        {
+            if (listener.Name != "HttpHandlerDiagnosticListener") return;
+            listener.Subscribe(new Observer<KeyValuePair<string, object>>(e =>
+            {
+                if (e.Key == "System.Net.Http.HttpRequestOut.Start") Interlocked.Increment(ref _requestsInFlight);
+                else if (e.Key == "System.Net.Http.HttpRequestOut.Stop") Interlocked.Decrement(ref _requestsInFlight);
+            }));
+        }));
+    }
+
+    sealed class Observer<T> : IObserver<T>
+    {
+        readonly Action<T> _next;
+        public Observer(Action<T> next) { _next = next; }
+        public void OnNext(T value) { _next(value); }
+        public void OnError(Exception error) { }
+        public void OnCompleted() { }
+    }
+
     public void RunFrames(float seconds)
     {
         var frames = Math.Max(1, (int)Math.Ceiling(seconds / Engine.FrameStep));
         for (var i = 0; i < frames; i++)
         {
+            var waitUntil = DateTime.UtcNow.AddSeconds(5);
+            while (Volatile.Read(ref _requestsInFlight) > 0 && DateTime.UtcNow < waitUntil) Thread.Sleep(1);
             Engine.Step();
             if (SleepMs > 0) Thread.Sleep(SleepMs);
         }
@@ -132,6 +161,8 @@ public class Host
     static object Convert(string value, Type type)
     {
         if (type == typeof(string)) return value;
+        // A pointer handler's event data may be tapped as null.
+        if (value == "null" && !type.IsValueType) return null;
         if (type == typeof(Guid) || type == typeof(Guid?)) return Guid.Parse(value);
         if (type.IsEnum) return Enum.Parse(type, value);
         if (typeof(Component).IsAssignableFrom(type)) return ActiveComponents().FirstOrDefault(c => type.IsInstanceOfType(c) && c.name == value);

@@ -21,14 +21,16 @@ public static class Scene
     static readonly Type[] Overlays =
     {
         typeof(Footer), typeof(ChallengePopup), typeof(HelpConnectOverlay), Game.GetType("Assets.Scripts.NEW_GUI.FriendInvitePopup"),
+        typeof(NewsWheelAcceptCategoryOverlay), typeof(NewsWheelQuestionOverlay), typeof(NewsWheelLevelUpoverlay), typeof(NewsWheelOpponentPostGameOverlay),
     };
 
     /// <summary>The views that no class of their own shows: a plain BaseView each.</summary>
-    static readonly Views[] PlainViews = { Views.Login, Views.About, Views.ScrollerProfile, Views.ScrollerMiniGames, Views.ScrollerOnlineGame };
+    static readonly Views[] PlainViews = { Views.Login, Views.About, Views.ScrollerMiniGames, Views.ScrollerOnlineGame };
 
     static readonly Dictionary<Type, Views> ViewTypes = new Dictionary<Type, Views>
     {
         { typeof(LoadingView), Views.Loading }, { typeof(PreviewView), Views.Preview }, { typeof(MatchView), Views.Match },
+        { typeof(ScrollerViewProfile), Views.ScrollerProfile },
         { typeof(ScrollerViewQuiz), Views.ScrollerQuiz }, { typeof(ScrollerViewSearch), Views.ScrollerSearch },
         { typeof(ScrollerViewNews), Views.ScrollerNews }, { typeof(ScrollerViewNotifications), Views.ScrollerNotifications },
     };
@@ -39,12 +41,18 @@ public static class Scene
     /// </summary>
     static readonly Dictionary<string, Type[][]> Entries = new Dictionary<string, Type[][]>
     {
+        { "PostMatchPageLifelineComponent.LifeLinesLeft", Times(12, typeof(SVGImage)) },
+        { "PostMatchPageLifelineComponent.LifelinesRight", Times(12, typeof(SVGImage)) },
+        { "DivisionPage.matchesPlayedObjs", Times(6, typeof(DivisionPageMatchPlayed)) },
+        { "CardPool.OverlayPrefabs", Times(1, typeof(AppNewsCardOverlay)) },
+        { "NotificationItemUI.ActionButtons", Times(2, typeof(Button)) },
+        { "NotificationItemUI.ActionTexts", Times(2, typeof(Text)) },
         { "MiniGameController.Flows", new[] { T(typeof(TutorialFlow), typeof(CanvasGroup)), T(typeof(GettingDataFlow), typeof(CanvasGroup)), T(typeof(NameSearchFlow), typeof(CanvasGroup)), T(typeof(MiniGameChallengeFlow), typeof(CanvasGroup)) } },
         { "MiniGameController.PersistentComponents", new[] { T(typeof(MiniGameStandardBackground)), T(typeof(MiniGameStandardHeader)), T(typeof(RoundTimer)), T(typeof(StandardCloseButton)), T(typeof(StandardGameOver)), T(typeof(PostGameStandardButtons)) } },
         { "NameSearchBoard.AllLetterObjects", Times(77, typeof(NameSearchLetter)) },
         { "NewsWheelGame.WheelTexts", Times(6, typeof(Text)) },
-        { "NewsWheelGame.WheelImages", Times(6, typeof(RawImage)) },
-        { "NewsWheelGame.WheelIcons", Times(6, typeof(SVGImage)) },
+        { "NewsWheelGame.WheelImages", Times(6, typeof(Image)) },
+        { "NewsWheelGame.WheelIcons", Times(6, typeof(Image)) },
         { "NewsWheelGame.QuestionLevelTabs", Times(3, typeof(Image)) },
         { "NewsWheelQuestionOverlay.AnswerButtons", Times(4, typeof(Button)) },
         { "NewsWheelQuestionOverlay.AnswerTexts", Times(4, typeof(Text)) },
@@ -59,6 +67,21 @@ public static class Scene
 
     static readonly Dictionary<string, Type[]> Extra = new Dictionary<string, Type[]>
     {
+        { "MatchesPlayedPageElement.ResultBackground", T(typeof(UIObjectSettings), typeof(Image)) },
+        { "MatchesPlayedPage._elementPrefab", T(typeof(MatchesPlayedPageElement)) },
+        { "AnswerSameTimeHandler.BoxSubHeaderLeft", T(typeof(UIObjectSettings)) },
+        { "AnswerSameTimeHandler.BoxSubHeaderRight", T(typeof(UIObjectSettings)) },
+        { "AnswerSameTimeHandler.CounterLeft", T(typeof(UIObjectSettings)) },
+        { "AnswerSameTimeHandler.CounterRight", T(typeof(UIObjectSettings)) },
+        { "ScrollerViewProfile.CardPrefab", T(typeof(Card), typeof(LayoutElement)) },
+        { "PickTopicsPage.PlayerTilePrefab", T(typeof(PickTopicDisplayTile)) },
+        { "TopicPage.QuizTilePrefab", T(typeof(TopicQuizListObject)) },
+        { "PlayerCustomizationPage.PlayerTilePrefab", T(typeof(PlayerDisplayTile)) },
+        { "CategoryPage.friendPrefab", T(typeof(FindFriendsElement)) },
+        { "ScrollerViewNotifications.NotificationItemPrefab", T(typeof(NotificationItemUI)) },
+        { "MiniGameEntryPageNew.HighscorePrefab", T(typeof(MiniGameHighscoreFriendCard)) },
+        { "MiniGameEntryPageNew.ChallengeElementPrefab", T(typeof(MiniGameChallengeElement)) },
+        { "MiniGameChallengeFlow.ChallengeSelectorPrefab", T(typeof(MiniGameChallengeSelectorElement)) },
         { "MiniGameManager.MiniGameControllerPrefab", T(typeof(MiniGameController), typeof(CanvasGroup)) },
         { "ScrollerViewQuiz.CardPrefab", T(typeof(Card), typeof(LayoutElement)) },
         { "ScrollerViewSearch.CardPrefab", T(typeof(Card), typeof(LayoutElement)) },
@@ -73,8 +96,9 @@ public static class Scene
         { "DivisionWheel.SeasonWin", T(typeof(UIObjectSettings)) },
     };
 
-    /// <summary>Fields the scene leaves empty: the loading view's splash art, which nothing removes here.</summary>
-    static readonly string[] Empty = { "LoadingView.SplashOverlay" };
+    /// <summary>Fields the scene leaves empty: the loading view's splash art, which nothing removes here;
+    /// a card overlay's card, which the card sets when it takes the overlay.</summary>
+    static readonly string[] Empty = { "LoadingView.SplashOverlay", "UniqueCardOverlay.User" };
 
     static Type[] T(params Type[] types) { return types; }
     static Type[][] Times(int n, params Type[] types) { return Enumerable.Repeat(types, n).ToArray(); }
@@ -94,8 +118,10 @@ public static class Scene
             var component = go.AddComponent(type);
             Roots[type] = component;
             if (component is BaseView) views.Add(SetUpView((BaseView)component, ViewTypes[type]));
-            // Views, pages and overlays start hidden: navigation shows them.
-            if (component is BaseView || component is Page || (Overlays.Contains(type) && type != typeof(Footer))) go.SetActive(false);
+            // Views, pages, the connect overlay and the news wheel's overlays start hidden: navigation
+            // and the wheel show them. The popups stay active to hear their events and show their
+            // CanvasG themselves.
+            if (component is BaseView || component is Page || type == typeof(HelpConnectOverlay) || type.Name.StartsWith("NewsWheel")) go.SetActive(false);
         }
         foreach (var viewType in PlainViews)
         {
@@ -121,7 +147,7 @@ public static class Scene
         foreach (var elementType in Game.GetTypes().Where(t => t.IsSubclassOf(typeof(FooterElement))))
         {
             var go = new GameObject(elementType.Name);
-            go.transform.SetParent(footer.transform, false);
+            go.transform.SetParent(footer.Content, false);
             var element = (FooterElement)go.AddComponent(elementType);
             element._type = (FooterElement.FooterElementType)Enum.Parse(typeof(FooterElement.FooterElementType), elementType.Name.Substring("FooterElement".Length));
             Fill(element, 1);
@@ -129,6 +155,8 @@ public static class Scene
             element.Label.text = element._type.ToString();
             footer.elements.Add(element);
         }
+        // The news card's overlay, by the name the scene gives it.
+        Get<CardPool>().OverlayPrefabs[0].Name = "AppNews";
 
         scene.SetActive(true);
     }

@@ -2,7 +2,8 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// The game's log, and the debug mode that shows extra features (off unless set in the scene).
+/// The game's log, and the debug mode that shows extra features (off unless set in the scene or by
+/// the setting GAME_DEBUG=1).
 /// </summary>
 public class DebugManager : Singleton<DebugManager>
 {
@@ -20,7 +21,7 @@ public class DebugManager : Singleton<DebugManager>
 
     public bool IsDebug()
     {
-        return _isDebug;
+        return _isDebug || Environment.GetEnvironmentVariable("GAME_DEBUG") == "1";
     }
 
     public void AddHandlerRefreshDataContinous(string handlerName, bool didRefresh, TimeSpan timeUntilNextRefresh)

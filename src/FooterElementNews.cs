@@ -46,7 +46,7 @@ public class FooterElementNews : FooterElement
         // Subscribes, then applies a state right away so the dot is set without waiting for a
         // change event.
         NewsItemManager.OnHasNewNewsChanged += OnOnHasNewNewsChanged;
-        OnOnHasNewNewsChanged(NotificationItemManager.HasNewNotifications);
+        OnOnHasNewNewsChanged(NewsItemManager.HasNewNews);
         base.OnEnable();
     }
     protected void OnDisable()

@@ -1,8 +1,7 @@
 using Think.Data.Models;
 
 /// <summary>
-/// A friend card marked as a request from that player; opens the player's profile, where the
-/// request is answered.
+/// A friend card marked as a request from that player; a tap opens the player's profile.
 /// </summary>
 public class FriendRequestCardData : FriendCardData
 {

@@ -33,6 +33,7 @@ public class MatchHighlight2 : MonoBehaviour
     void OnEnable()
     {
         _running = 0;
+        HighlightText.text = string.Empty;
         MatchManager.MoveCreated += OnMoveCreated;
         MatchManager.OpponentMoveCreated += OnMoveCreated;
         MatchManager.MoveSubmitted += OnMoveSubmitted;

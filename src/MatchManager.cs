@@ -116,6 +116,7 @@ public class MatchManager : Singleton<MatchManager>
         MatchBot.AnswerSubmitted += OnOpponentAnswer;
         MatchBot.ReceivedLifeline += OnOpponentLifelineGotten;
         MatchBot.UseLifeline += OnOpponentLifelineUsed;
+        MatchView.MatchViewDisabled += OnMatchViewDisabled;
     }
 
     #region asking for a match
@@ -677,6 +678,15 @@ public class MatchManager : Singleton<MatchManager>
                 FetchResult(match.Id);
             }
         });
+    }
+
+    /// <summary>
+    /// The user left the view of an ended match: the match has stopped (a tutorial match now
+    /// counts as had).
+    /// </summary>
+    void OnMatchViewDisabled()
+    {
+        if (CurrentMatch != null && CurrentMatch.CompletedOn != null && MatchStopped != null) MatchStopped();
     }
 
     void OnMatchResult(Guid matchId)

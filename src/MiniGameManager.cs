@@ -89,21 +89,18 @@ public class MiniGameManager : DataManager<MiniGameManager>
 
     /// <summary>
     /// Calls back with the game's questions, each carrying the larger of the server's and this
-    /// device's use count; null when they could not be fetched.
+    /// device's use count; none when they could not be fetched (the caller sorts the list it gets).
     /// </summary>
     public void GetQuestionsForMinigame(MiniGame game, Action<List<QuestionBoolean>> returnAction)
     {
         MiniGameProxy.GetQuestionsForMinigame(game.Id).ContinueWith(t =>
         {
-            List<QuestionBoolean> questions = t.Status == TaskStatus.RanToCompletion ? t.Result : null;
-            if (questions != null)
+            List<QuestionBoolean> questions = (t.Status == TaskStatus.RanToCompletion ? t.Result : null) ?? new List<QuestionBoolean>();
+            Dictionary<Guid, int> useCounts = LoadUseCounts(game);
+            foreach (var question in questions)
             {
-                Dictionary<Guid, int> useCounts = LoadUseCounts(game);
-                foreach (var question in questions)
-                {
-                    if (useCounts.ContainsKey(question.Id))
-                        question.UseCount = Math.Max(question.UseCount, useCounts[question.Id]);
-                }
+                if (useCounts.ContainsKey(question.Id))
+                    question.UseCount = Math.Max(question.UseCount, useCounts[question.Id]);
             }
             returnAction(questions);
         });

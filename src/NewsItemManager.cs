@@ -7,26 +7,24 @@ using Think.Data.Models;
 /// <summary>
 /// Keeps the news items and the current user's answers to them, fetching only what is new since
 /// the last fetch, and tells whether news newer than the last visit to the news tab is there (the
-/// footer's news dot).
+/// footer's news dot). The items are held for the session only: the wheel marks its level items on
+/// them, which must not outlive the wheel.
 /// </summary>
 public class NewsItemManager : Singleton<NewsItemManager>
 {
-    private const string ITEMS_KEY = "saved_news_items";
-    private const string ANSWERS_KEY = "saved_news_item_answers";
-    private const string LAST_FETCHED_KEY = "news_items_last_fetched";
     private const string LAST_SEEN_KEY = "news_items_last_seen";
 
+    public static bool HasNewNews;
     public static event Action<bool> OnHasNewNewsChanged;
 
     public List<NewsItem> NewsItems = new List<NewsItem>();
     public List<NewsItemAnswer> NewsItemAnswers = new List<NewsItemAnswer>();
 
+    private DateTime? _lastFetched;
+
     protected override void Awake()
     {
         base.Awake();
-        NewsItems = StorageManager.Load<List<NewsItem>>(ITEMS_KEY) ?? new List<NewsItem>();
-        NewsItemAnswers = StorageManager.Load<List<NewsItemAnswer>>(ANSWERS_KEY) ?? new List<NewsItemAnswer>();
-
         AppStateManager.ManagersHaveData += OnManagersHaveData;
         FooterElementNews.OnNewsTap += OnNewsTap;
     }
@@ -47,10 +45,9 @@ public class NewsItemManager : Singleton<NewsItemManager>
     /// </summary>
     public void RefreshData(Action<bool> onDone = null)
     {
-        DateTime? lastFetched = StorageManager.Load<DateTime?>(LAST_FETCHED_KEY);
         DateTime fetchStart = DateTime.UtcNow;
-        var items = NewsItemProxy.GetNewsItems(lastFetched);
-        var answers = NewsItemProxy.GetNewsItemAnswers(lastFetched);
+        var items = NewsItemProxy.GetNewsItems(_lastFetched);
+        var answers = NewsItemProxy.GetNewsItemAnswers(_lastFetched);
 
         Task.WhenAll(items, answers).ContinueWith(t =>
         {
@@ -67,9 +64,7 @@ public class NewsItemManager : Singleton<NewsItemManager>
                     NewsItemAnswers.RemoveAll(x => x.NewsItemId == answer.NewsItemId);
                     NewsItemAnswers.Add(answer);
                 }
-                StorageManager.Save(ITEMS_KEY, NewsItems);
-                StorageManager.Save(ANSWERS_KEY, NewsItemAnswers);
-                StorageManager.Save<DateTime?>(LAST_FETCHED_KEY, fetchStart);
+                _lastFetched = fetchStart;
 
                 DateTime lastSeen = StorageManager.Load<DateTime>(LAST_SEEN_KEY);
                 SetHasNewNews(NewsItems.Exists(x => x.PublishedOn.ToUniversalTime() > lastSeen.ToUniversalTime()));
@@ -88,7 +83,6 @@ public class NewsItemManager : Singleton<NewsItemManager>
         var answer = new NewsItemAnswer() { NewsItemId = item.Id, Answered = true, WasCorrect = wasCorrect };
         NewsItemAnswers.RemoveAll(x => x.NewsItemId == item.Id);
         NewsItemAnswers.Add(answer);
-        StorageManager.Save(ANSWERS_KEY, NewsItemAnswers);
 
         NewsItemProxy.UpdateNewsItemAnswer(answer);
     }
@@ -104,6 +98,7 @@ public class NewsItemManager : Singleton<NewsItemManager>
 
     private void SetHasNewNews(bool hasNewNews)
     {
+        HasNewNews = hasNewNews;
         if (OnHasNewNewsChanged != null)
             OnHasNewNewsChanged(hasNewNews);
     }

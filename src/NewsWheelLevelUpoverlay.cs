@@ -14,9 +14,10 @@ public class NewsWheelLevelUpoverlay : MonoBehaviour {
 
 	public Action _doneAction;
 	/// <summary>
-	/// doneAction is not stored here, so ContinueClick runs only what _doneAction already holds.
+	/// doneAction runs when the screen is closed.
 	/// </summary>
 	public void Show(Action doneAction = null) {
+		_doneAction = doneAction;
 		gameObject.SetActive(true);
 		LevelHeader.text = "LEVEL " + Singleton<NewsGameManager>.Instance.UserData.Level;
 		LevelDescription.text = "Congratulations!You've just leveled up and are now in level " + Singleton<NewsGameManager>.Instance.UserData.Level + ". Also you are now considered to be and 'intermediate' fan.";

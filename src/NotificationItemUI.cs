@@ -89,11 +89,6 @@ public class NotificationItemUI : MonoBehaviour
             friendId = System.Guid.Empty;
             minigameId = System.Guid.Empty;
 
-            // Exactly one of the two panels is visible: the buttons until an action is taken, the
-            // taken-action label after.
-            ActionContent.SetActive(item.ActionTaken == NotificationItem.NotificationItemAction.None);
-            ActionTakenContent.SetActive(item.ActionTaken != NotificationItem.NotificationItemAction.None);
-
             UpdateActions();
         }
     }
@@ -107,11 +102,16 @@ public class NotificationItemUI : MonoBehaviour
     {
         _hasAction = true;
 
+        // Exactly one of the two panels is visible: the buttons until an action is taken, the
+        // taken-action label after.
+        ActionContent.SetActive(item.ActionTaken == NotificationItem.NotificationItemAction.None);
+        ActionTakenContent.SetActive(item.ActionTaken != NotificationItem.NotificationItemAction.None);
+
         switch(item.Type)
         {
             case NotificationItem.NotificationItemType.FriendRequest:
-                // The text settles only the visible panel. UpdateActions runs again after a
-                // successful accept or reject, but the panels are not toggled there, only in Init.
+                // UpdateActions runs again after a successful accept or reject, which swaps the
+                // buttons for the taken-action label.
                 friendId = new System.Guid(item.DataString);
                 ActionTexts[0].text = Singleton<LanguageManager>.Instance.GetString("NOTIFICATION_ACTION_FRIEND_REQUEST_LEFT").ToUpper();
                 ActionTexts[1].text = Singleton<LanguageManager>.Instance.GetString("NOTIFICATION_ACTION_FRIEND_REQUEST_RIGHT").ToUpper();

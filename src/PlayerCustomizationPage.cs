@@ -44,7 +44,8 @@ public class PlayerCustomizationPage : Page {
     public void PurchaseCustomizationClick() {
         var stateToSet = !UserManager.Instance.CurrentUser.CanCustomizePlayers;
         UserManager.Instance.SaveUserAttribute("CanCustomizePlayers", stateToSet, () => { }, (success) => {
-            UserManager.Instance.CurrentUser.CanCustomizePlayers = stateToSet;
+            if (success)
+                UserManager.Instance.CurrentUser.CanCustomizePlayers = stateToSet;
         });
     }
 }

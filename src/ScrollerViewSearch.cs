@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -27,14 +28,15 @@ public class ScrollerViewSearch : BaseView
     }
 
     /// <summary>
-    /// Searches for the query and lists what was found in place of the feed.
+    /// Searches for the query and lists what was found in place of the feed, the closest match to
+    /// the query first.
     /// </summary>
     public void ForceSearch(string query, SearchType type)
     {
         switch (type)
         {
             case SearchType.QUIZZES:
-                Singleton<CategoryManager>.Instance.SearchCategories(query, (categories, q) => ShowCards(Singleton<CardBuilderNew>.Instance.GetCardsForCategories(categories)));
+                Singleton<CategoryManager>.Instance.SearchCategories(query, (categories, q) => ShowCards(Singleton<CardBuilderNew>.Instance.GetCardsForCategories(categories).OrderBy(x => x.GetLevenshteinDistance(q)).ToList()));
                 break;
         }
     }

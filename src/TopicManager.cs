@@ -80,7 +80,10 @@ public class TopicManager : DataManager<TopicManager>
         _followedHandler.AddTask(TopicProxy.FollowTopic(topic.Id), (success, result) =>
         {
             if (success && result)
+            {
                 _followedHandler.AddTopic(topic);
+                RefreshContentLists();
+            }
         });
     }
 
@@ -89,7 +92,19 @@ public class TopicManager : DataManager<TopicManager>
         _followedHandler.AddTask(TopicProxy.UnFollowTopic(topic.Id), (success, result) =>
         {
             if (success && result)
+            {
                 _followedHandler.RemoveTopic(topic.Id);
+                RefreshContentLists();
+            }
         });
+    }
+
+    /// <summary>
+    /// The content lists depend on the topics followed, so a follow or unfollow fetches them again.
+    /// </summary>
+    private void RefreshContentLists()
+    {
+        _relevantHandler.RefreshData();
+        _profileViewHandler.RefreshData();
     }
 }

@@ -18,6 +18,7 @@ public class UserPage : Page
     public Text TeamName;
     public Text Status;
     public RawImage ProfileImage;
+    public HelpConnectOverlay ConnectOverlay;
 
     public void Show(User user)
     {
@@ -35,5 +36,13 @@ public class UserPage : Page
         Status.text = friend.OnlineState();
         Singleton<ImageManager>.Instance.GetImageStaqndard(friend.ImageUrlFull, ImageSetting.IsProfileImage, ProfileImage);
         ContentLoaded();
+    }
+
+    /// <summary>
+    /// The button on the user's own page that links the account to an email or Facebook.
+    /// </summary>
+    public void ConnectClick()
+    {
+        ConnectOverlay.gameObject.SetActive(true);
     }
 }

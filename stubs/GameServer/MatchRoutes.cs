@@ -105,6 +105,18 @@ namespace GameServer
                 }
                 return true;
             };
+            // The challenger takes back a challenge not yet made into a match; the friend is told.
+            routes["matches/ChallengeCancel"] = c =>
+            {
+                MatchRequest request;
+                if (!c.Store.Requests.TryGetValue(c.Get<MatchRequest>("request").Id, out request) || request.UserId != c.Me.Id || request.MatchId != Guid.Empty)
+                {
+                    return false;
+                }
+                c.Store.Requests.Remove(request.Id);
+                c.Push(request.OpponentId.Value, "ChallengeCancelled", request.Id.ToString());
+                return true;
+            };
             // The challenger still wants it: the match is made (the challenger at home).
             routes["matches/ChallengeResponse"] = c =>
             {

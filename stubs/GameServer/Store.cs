@@ -289,6 +289,8 @@ namespace GameServer
             var picked = questions.OrderBy(x => had.Contains(x.Id)).ThenBy(x => Random.Shared.Next()).Take(GameConstants.MOVES_PER_MATCH);
 
             var match = new Match(Guid.NewGuid(), categoryId, languageId, home, away, picked, isRanked, new List<Guid>(), new List<Guid>());
+            // Only the players on the pitch take part: the bot may pass to any player of its side.
+            match.Players.RemoveAll(x => x.Position >= Position.Sub1);
             if (away.Id == BotUserId)
             {
                 match.State.AwayState = ClientState.Bot;

@@ -147,7 +147,8 @@ namespace UnityEngine.UI
     public class Text : MaskableGraphic
     {
         public virtual string text { get; set; } = "";
-        public Font font { get; set; }
+        /// <summary>A Text of a scene carries a font (Unity gives new ones its built-in Arial).</summary>
+        public Font font { get; set; } = new Font { name = "Arial" };
         public int fontSize { get; set; } = 14;
         public FontStyle fontStyle { get; set; }
         public TextAnchor alignment { get; set; }

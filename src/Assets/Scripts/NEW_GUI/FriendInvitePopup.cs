@@ -110,6 +110,15 @@ namespace Assets.Scripts.NEW_GUI
             // the previous face.
             ProfileImage.texture = Singleton<ImageManager>.Instance.placeholderTexture;
             CanvasG.gameObject.SetActive(false);
+
+            // The next queued request is shown once this one is gone.
+            _showingInvite = false;
+            if (_queue.Count > 0)
+            {
+                var next = _queue[0];
+                _queue.RemoveAt(0);
+                FriendRequestRecieved(next);
+            }
         }
     }
 }

@@ -472,7 +472,7 @@ namespace Think.Data.Models {
 				if (move.Answer != null) {
 					// ANSWER SPEED
 					
-					float multiplier = (-14 / (9 * move.Answer.TimeUsed)) + 31;
+					float multiplier = (-14f / (9 * move.Answer.TimeUsed)) + 31;
 					
 					if (multiplier < answerSpeedMin) {
 						multiplier = answerSpeedMin;

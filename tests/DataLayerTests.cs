@@ -1,0 +1,162 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using Microsoft.AspNetCore.SignalR;
+using Think.Data.Models;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The data layer (issue 3) against the running server stand-in: version-controlled lists, the
+/// data handlers' rules, a failed call and a push from the hub.
+/// </summary>
+[Collection("game")]
+public class DataLayerTests
+{
+    readonly GameFixture _fixture;
+
+    public DataLayerTests(GameFixture fixture)
+    {
+        _fixture = fixture;
+    }
+
+    static GameServer.Store Store
+    {
+        get { return GameServer.GameServerHost.Store; }
+    }
+
+    static VersionControlledDataList<Country> CountryList(string key)
+    {
+        return new VersionControlledDataList<Country>(key, typeof(Country).Name, new CountryProxy(), (a, b) => a.Id == b.Id, DataRefreshTimes.BASE);
+    }
+
+    [Fact]
+    public void VersionControlledList_IsFetchedInFull_MergesADelta_AndAfterARestartLoadsFromStorage()
+    {
+        var key = "test_countries_" + Guid.NewGuid().ToString("N");
+        var list = CountryList(key);
+        list.AutoUseNewData = true;
+        Engine.Run(list.RefreshData);
+        Assert.True(_fixture.Host.RunUntil(() => list.IsDataReady));
+        List<Country> served;
+        lock (Store) served = Store.Countries.ToList();
+        Assert.Equal(served.Select(x => x.Id), list.Data.Select(x => x.Id));
+
+        // One country changes on the server: only it comes in the delta, merged in at the end.
+        var changed = served[0];
+        var name = changed.Name;
+        lock (Store) { changed.Name = name + " (renamed)"; Store.Changed(changed); }
+        try
+        {
+            Engine.Run(list.RefreshData);
+            Assert.True(_fixture.Host.RunUntil(() => list.Data.Last().Id == changed.Id));
+            Assert.Equal(name + " (renamed)", list.Data.Last().Name);
+            Assert.Equal(served.Count, list.Data.Count);
+        }
+        finally
+        {
+            lock (Store) { changed.Name = name; }
+        }
+
+        // After a restart a new handler has the merged list from storage at once, and its
+        // up-to-date version brings no new fetch.
+        var restarted = CountryList(key);
+        Engine.Run(restarted.TryLoadAndUseLocalData);
+        Assert.True(restarted.IsDataReady);
+        Assert.Equal(list.Data.Select(x => x.Id), restarted.Data.Select(x => x.Id));
+        Assert.Equal(name + " (renamed)", restarted.Data.Last().Name);
+        var lastRefresh = StorageManager.Load<DateTime>(key + "_lastRefresh");
+        Engine.Run(restarted.RefreshData);
+        Assert.True(_fixture.Host.RunUntil(() => StorageManager.Load<DateTime>(key + "_lastRefresh") != lastRefresh));
+        _fixture.Host.RunFrames(0.5f);
+        Assert.False(restarted.IsNewDataAvailable);
+        Assert.Equal(changed.Id, restarted.Data.Last().Id);
+    }
+
+    [Fact]
+    public void DataHandler_FirstDataIsReady_LaterDataWaitsForUseNewData_UnlessUsedAutomatically()
+    {
+        var handler = new DelegatedDataHandlerList<Country>("test_handler_" + Guid.NewGuid().ToString("N"), () => new CountryProxy().GetData(null), null, DataRefreshTimes.BASE, false);
+        int ready = 0, available = 0, updated = 0;
+        handler.DataReady += () => ready++;
+        handler.NewDataAvailable += () => available++;
+        handler.DataUpdated += () => updated++;
+
+        Engine.Run(handler.RefreshData);
+        Assert.True(_fixture.Host.RunUntil(() => ready == 1));
+        var first = handler.Data;
+        Assert.NotEmpty(first);
+
+        Engine.Run(handler.RefreshData);
+        Assert.True(_fixture.Host.RunUntil(() => available == 1));
+        Assert.True(handler.IsNewDataAvailable);
+        Assert.Same(first, handler.Data);
+        Assert.Equal(0, updated);
+
+        Engine.Run(handler.UseNewData);
+        Assert.Equal(1, updated);
+        Assert.NotSame(first, handler.Data);
+        Assert.False(handler.IsNewDataAvailable);
+
+        handler.AutoUseNewData = true;
+        var second = handler.Data;
+        Engine.Run(handler.RefreshData);
+        Assert.True(_fixture.Host.RunUntil(() => updated == 2));
+        Assert.NotSame(second, handler.Data);
+        Assert.Equal(1, ready);
+        Assert.Equal(1, available);
+    }
+
+    [Fact]
+    public void FailedServerCall_ReachesTheCallbackAsAFailure()
+    {
+        // The server setting points at a port where nothing listens while the call is made.
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        var closed = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+
+        string failedFor = null;
+        bool? answered = null;
+        Engine.Run(() =>
+        {
+            Environment.SetEnvironmentVariable("GAME_SERVER_URL", closed);
+            try
+            {
+                UserManager.Instance.CheckEmailAvailability("nobody@example.com", email => failedFor = email, (free, email) => answered = free);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("GAME_SERVER_URL", _fixture.Url);
+            }
+        });
+
+        Assert.True(_fixture.Host.RunUntil(() => failedFor != null || answered != null, 120f));
+        Assert.Equal("nobody@example.com", failedFor);
+        Assert.Null(answered);
+    }
+
+    [Fact]
+    public void PushFromTheHub_ReachesTheProxysEvent_OnTheMainThread()
+    {
+        var friendId = Guid.NewGuid();
+        Guid? received = null;
+        var onMainThread = false;
+        Action<Guid> handler = id => { received = id; onMainThread = ThreadManager.IsMainThread; };
+        FriendProxy.FriendOnline += handler;
+        try
+        {
+            var push = Store.Hub.Clients.User(UserManager.MyUserId.ToString()).SendAsync("FriendOnline", friendId);
+            Assert.True(_fixture.Host.RunUntil(() => received != null));
+            Assert.True(push.IsCompletedSuccessfully);
+            Assert.Equal(friendId, received);
+            Assert.True(onMainThread);
+        }
+        finally
+        {
+            FriendProxy.FriendOnline -= handler;
+        }
+    }
+}

@@ -1,0 +1,305 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using Newtonsoft.Json;
+using Think.Data.Models;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// Mini games (issue 11): the entry page with the weekly highscores and the challenges, a
+/// name-search round to game over, the personal best, a challenge after a round, try again or
+/// leave, and a game without questions.
+/// </summary>
+[Collection("game")]
+public class MiniGameTests
+{
+    static readonly Guid PremierLeague = new Guid("92ddf7d3-faea-43f3-abaa-ec604a2fe873");
+    static readonly Guid WorldCup = new Guid("5cba7003-8736-560f-9e87-42d75b098cd1");
+    static readonly Guid Merseyside = new Guid("5343576c-7db4-58c0-864d-dcd5b7ad1d45");
+    static readonly Guid Ben = new Guid("71d4179e-be2d-5c39-b95f-c7cd75512779");
+
+    readonly GameFixture _fixture;
+
+    public MiniGameTests(GameFixture fixture)
+    {
+        _fixture = fixture;
+        _fixture.GoHome();
+        // A game left running by an earlier test ends first.
+        Engine.Run(() =>
+        {
+            foreach (var c in UnityEngine.Object.FindObjectsOfType<MiniGameController>()) UnityEngine.Object.Destroy(c.gameObject);
+            MiniGameManager.IsPlaying = false;
+        });
+        _fixture.Host.RunFrames(0.1f);
+    }
+
+    static GameServer.Store Store
+    {
+        get { return GameServer.GameServerHost.Store; }
+    }
+
+    string Post(string route, string token, object body)
+    {
+        using (var http = new HttpClient())
+        {
+            var request = new HttpRequestMessage(HttpMethod.Post, _fixture.Url + "/" + route) { Content = new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json") };
+            request.Headers.Add("Authorization", "Bearer " + token);
+            return http.Send(request).Content.ReadAsStringAsync().Result;
+        }
+    }
+
+    static T Active<T>() where T : Component
+    {
+        return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(x => x.gameObject.activeInHierarchy);
+    }
+
+    MiniGameEntryPageNew OpenPage(Guid miniGameId)
+    {
+        Engine.Run(() => PageController.Instance.ShowMiniGameEntryPage(miniGameId, false));
+        var page = (MiniGameEntryPageNew)PageController.Instance.pages.First(x => x is MiniGameEntryPageNew);
+        // Loaded: the game is in (the load overlay gone) and so is this week's ranking (the
+        // rows of an earlier showing are gone after a frame).
+        _fixture.Host.RunFrames(0.1f);
+        Assert.True(_fixture.Host.RunUntil(() => !page.LoadOverlay.gameObject.activeSelf && (page.LastWeekScroller.content.childCount > 0 || page.RankingNoContent.gameObject.activeSelf)));
+        return page;
+    }
+
+    /// <summary>Taps play on the page (and through the tutorial the first time); the round's
+    /// first board is up when this returns.</summary>
+    MiniGameController Play(MiniGameEntryPageNew page)
+    {
+        var hadTutorial = TutorialManager.Instance.HasHadTutorial(TutorialType.minigame_namesearch);
+        Engine.Run(page.StartMiniGamTap);
+        _fixture.Host.RunFrames(0.5f);
+        if (!hadTutorial) Engine.Run(NotificationManager.Instance.OptionYes);
+        var controller = Active<MiniGameController>();
+        Assert.NotNull(controller);
+        return controller;
+    }
+
+    /// <summary>Runs until the flow puts up its next board.</summary>
+    NameSearchBoard NextBoard(Action<int> previous, float maxSeconds = 40f)
+    {
+        NameSearchBoard board = null;
+        Assert.True(_fixture.Host.RunUntil(() => (board = Active<NameSearchBoard>()) != null && board.WhenWordFound != null && board.WhenWordFound != previous, maxSeconds));
+        return board;
+    }
+
+    /// <summary>Drags over the tiles of n of the round's names that the board shows.</summary>
+    static void FindNames(NameSearchBoard board, MiniGameController controller, int n)
+    {
+        var tiles = board.LettersOld.ToDictionary(x => ((int)x.BoardPosition.x, (int)x.BoardPosition.y));
+        var names = controller.Context.SortedQuestions.SelectMany(q => q.Correct.Split(','));
+        foreach (var name in names.Select(x => Place(tiles, x)).Where(x => x != null).Take(n))
+        {
+            Engine.Run(() =>
+            {
+                board.DragBegin(null);
+                foreach (var tile in name) tile.SetPressed();
+                board.DragEnd(null);
+            });
+        }
+    }
+
+    /// <summary>The tiles (row, column) that spell the name left to right or top to bottom.</summary>
+    static List<NameSearchLetter> Place(Dictionary<(int, int), NameSearchLetter> tiles, string name)
+    {
+        foreach (var start in tiles.Keys)
+        {
+            foreach (var step in new[] { (0, 1), (1, 0) })
+            {
+                var path = Enumerable.Range(0, name.Length).Select(i => (start.Item1 + i * step.Item1, start.Item2 + i * step.Item2)).ToList();
+                if (path.All(p => tiles.ContainsKey(p) && tiles[p].text.text == name[path.IndexOf(p)].ToString())) return path.Select(p => tiles[p]).ToList();
+            }
+        }
+        return null;
+    }
+
+    /// <summary>Plays boards finding the given number of names each, then waits for game over
+    /// (the challenge flow coming up).</summary>
+    MiniGameChallengeFlow PlayRound(MiniGameController controller, params int[] namesPerBoard)
+    {
+        Action<int> previous = null;
+        foreach (var n in namesPerBoard)
+        {
+            var board = NextBoard(previous);
+            previous = board.WhenWordFound;
+            FindNames(board, controller, n);
+        }
+        MiniGameChallengeFlow flow = null;
+        // The flow begins once faded in: its own header shows in place of the game's.
+        Assert.True(_fixture.Host.RunUntil(() => (flow = Active<MiniGameChallengeFlow>()) != null && flow.GetComponent<CanvasGroup>().interactable && flow.InternalHeaderObject.activeSelf, 60f));
+        // No further board came after the last one played.
+        Assert.Equal(previous, Active<NameSearchBoard>().WhenWordFound);
+        return flow;
+    }
+
+    void BeFriendsWithBen()
+    {
+        lock (Store)
+        {
+            if (!Store.AreFriends(UserManager.MyUserId, Ben)) Store.Friendships.Add(new[] { Ben, UserManager.MyUserId });
+        }
+        Engine.Run(() => FriendManager.Instance.RefreshData());
+        Assert.True(_fixture.Host.RunUntil(() => FriendManager.Instance.Friendsx.Any(x => x.FriendId == Ben)));
+    }
+
+    static List<string> Texts<T>(Func<T, Text> text) where T : Component
+    {
+        return UnityEngine.Object.FindObjectsOfType<T>().Where(x => x.gameObject.activeInHierarchy).Select(x => text(x).text).ToList();
+    }
+
+    [Fact]
+    public void EntryPage_ShowsThisAndLastWeeksHighscores_AndChallengesWithFriends()
+    {
+        BeFriendsWithBen();
+        Post("minigame-challenges/Challenge", "ben-token", new { challenge = new MiniGameChallenge { MiniGameId = WorldCup, ReceiverId = UserManager.MyUserId, ChallengerScore = 321 } });
+        Engine.Run(() => MiniGameChallengeManager.Instance.RefreshData());
+        // The new challenge lights the footer's dot.
+        Assert.True(_fixture.Host.RunUntil(() => UnityEngine.Object.FindObjectOfType<FooterElementSearch>().NewNotificationDotSVG.gameObject.activeSelf));
+
+        var page = OpenPage(WorldCup);
+        Assert.Equal("WORLD CUP NAME HUNTER", page.QuizTitle.text);
+        // Nobody has played it this week; last week Ben did.
+        Assert.True(page.RankingNoContent.gameObject.activeSelf);
+        Assert.Empty(Texts<MiniGameHighscoreFriendCard>(x => x.NameText));
+        Engine.Run(page.LastWeekClick);
+        Assert.True(_fixture.Host.RunUntil(() => Texts<MiniGameHighscoreFriendCard>(x => x.NameText).Contains("BEN WALKER")));
+        Assert.Equal("760", Texts<MiniGameHighscoreFriendCard>(x => x.HighscoreText).Single());
+        Assert.Equal("THIS WEEK", page.NextWeekText.text);
+
+        // Ben's challenge waits for the user's answer.
+        Assert.False(page.ChallengeNoContent.gameObject.activeSelf);
+        var row = UnityEngine.Object.FindObjectsOfType<MiniGameChallengeElement>().Single(x => x.gameObject.activeInHierarchy);
+        Assert.Equal("BEN WALKER", row.ChallengerName.text);
+        Assert.Equal(LanguageManager.Instance.GetString("__YOU").ToUpper(), row.ReceiverName.text);
+        Assert.True(row.StartQuizButton.activeSelf);
+    }
+
+    [Fact]
+    public void NameSearchRound_IsScoredByStreakAndBoard_EndsAtTheFirstBoardWithNoName_AndSavesTheScore()
+    {
+        var page = OpenPage(PremierLeague);
+        var controller = Play(page);
+        // Board 1: 2 names in a streak of 1 = 1 * (100 + 10) * 2; board 2: 1 name in a streak of
+        // 2 = 2 * (100 + 20) * 1; board 3: none, game over.
+        PlayRound(controller, 2, 1, 0);
+
+        Assert.Equal(460, controller.Context.GameScore);
+        Assert.Equal("460 POINTS", Active<NameSearchFlow>().ScoreText.text);
+        Assert.Equal("TIME IS UP", Active<StandardGameOver>().GameOver.ReasonText.text);
+        // No other test scores as much here: it is the new personal best, saved on the server.
+        Assert.Equal(460, MiniGameHighscoreManager.Instance.GetHighscoreForMinigame(PremierLeague));
+        Assert.True(_fixture.Host.RunUntil(() => { lock (Store) return Store.Scores.Any(x => x.UserId == UserManager.MyUserId && x.MiniGameId == PremierLeague && x.Score == 460); }));
+        Engine.Run(() => controller.CloseButton.CloseClick());
+    }
+
+    [Fact]
+    public void AScoreAboveTheWeeksBestBecomesThePersonalBest_OneBelowDoesNot()
+    {
+        MiniGame game = null;
+        Engine.Run(() => MiniGameManager.Instance.GetMiniGame(Merseyside, g => game = g));
+        Assert.True(_fixture.Host.RunUntil(() => game != null));
+        Func<int> sent = () => { lock (Store) return Store.Scores.Count(x => x.UserId == UserManager.MyUserId && x.MiniGameId == Merseyside); };
+        var sentBefore = sent();
+        var best = MiniGameHighscoreManager.Instance.GetHighscoreForMinigame(Merseyside);
+
+        var finished = new List<int>();
+        Action<int> onFinished = finished.Add;
+        MiniGameController.MiniGameFinished += onFinished;
+        try
+        {
+            Engine.Run(() =>
+            {
+                var controller = new GameObject("controller").AddComponent<MiniGameController>();
+                controller.Context = new MiniGameContext(controller, game);
+                controller.Context.SetFinalScoreForGame(best + 100);
+                controller.Context.SetFinalScoreForGame(best + 50);
+                UnityEngine.Object.Destroy(controller.gameObject);
+            });
+        }
+        finally
+        {
+            MiniGameController.MiniGameFinished -= onFinished;
+        }
+
+        Assert.Equal(new[] { best + 100, best + 50 }, finished);
+        Assert.Equal(best + 100, MiniGameHighscoreManager.Instance.GetHighscoreForMinigame(Merseyside));
+        Assert.True(_fixture.Host.RunUntil(() => sent() == sentBefore + 1));
+        _fixture.Host.RunFrames(0.5f);
+        Assert.Equal(sentBefore + 1, sent());
+        var ranking = JsonConvert.DeserializeObject<List<MiniGameHighscore>>(Post("minigamehighscores/GetHighscoresFromWeek", "ben-token", new { miniGameId = Merseyside, week = 0 }));
+        Assert.Equal(best + 100, ranking.Single(x => x.UserId == UserManager.MyUserId).Score);
+    }
+
+    [Fact]
+    public void ChallengeSentAfterARound_ShowsInTheFriendsChallengeList()
+    {
+        BeFriendsWithBen();
+        var page = OpenPage(PremierLeague);
+        var controller = Play(page);
+        var flow = PlayRound(controller, 1, 0);
+        var score = controller.Context.GameScore;
+        Assert.Equal(110, score);
+
+        Assert.True(_fixture.Host.RunUntil(() => UnityEngine.Object.FindObjectsOfType<MiniGameChallengeSelectorElement>().Any(x => x.gameObject.activeInHierarchy && x.Name.text == "Ben Walker")));
+        var ben = UnityEngine.Object.FindObjectsOfType<MiniGameChallengeSelectorElement>().First(x => x.gameObject.activeInHierarchy && x.Name.text == "Ben Walker");
+        Engine.Run(() => ben.OnToggleChanged(true));
+        Engine.Run(flow.SendClick);
+        // Sending ends the last flow: the game is left.
+        Assert.True(_fixture.Host.RunUntil(() => !MiniGameManager.IsPlaying));
+
+        var bens = JsonConvert.DeserializeObject<List<MiniGameChallenge>>(Post("minigame-challenges/GetIncompletedChallengesForUser", "ben-token", new { }));
+        var challenge = bens.Last(x => x.ChallengerId == UserManager.MyUserId && x.MiniGameId == PremierLeague);
+        Assert.Equal(score, challenge.ChallengerScore);
+        Assert.Contains(Ben, MiniGameChallengeManager.Instance.RecentInteractions);
+    }
+
+    [Fact]
+    public void AfterGameOver_TryAgainStartsANewRound_AndCloseLeavesTheGame()
+    {
+        var page = OpenPage(PremierLeague);
+        var controller = Play(page);
+        PlayRound(controller, 0);
+        var lastBoard = Active<NameSearchBoard>().WhenWordFound;
+
+        Engine.Run(() => controller.PostGameStandardButtons.TryAgainClick());
+        NextBoard(lastBoard);
+        Assert.Equal(-1, controller.Context.GameScore);
+        Assert.True(MiniGameManager.IsPlaying);
+        Assert.False(Active<MiniGameChallengeFlow>().GetComponent<CanvasGroup>().interactable);
+
+        Engine.Run(() => controller.CloseButton.CloseClick());
+        Assert.True(_fixture.Host.RunUntil(() => controller == null));
+        Assert.False(MiniGameManager.IsPlaying);
+        Assert.Same(page, PageController.Instance.currentPage);
+    }
+
+    [Fact]
+    public void GettingData_WithNoQuestions_EndsTheGameWithItsMessage()
+    {
+        // A game with an empty question list, and one whose questions come back as nothing.
+        foreach (var questions in new[] { new List<QuestionBoolean>(), null })
+        {
+            var id = Guid.NewGuid();
+            lock (Store)
+            {
+                var game = GameServer.Store.Copy(Store.MiniGames.First(x => x.Id == WorldCup));
+                game.Id = id;
+                game.Questions = questions;
+                Store.MiniGames.Add(game);
+            }
+            var controller = Play(OpenPage(id));
+
+            Assert.True(_fixture.Host.RunUntil(() => controller == null));
+            Assert.False(MiniGameManager.IsPlaying);
+            Assert.True(NotificationManager.Instance.MessageText.gameObject.activeSelf);
+            Assert.Equal(LanguageManager.Instance.GetString("MINIGAME_NO_QUESTIONS"), NotificationManager.Instance.MessageText.text);
+            Engine.Run(NotificationManager.Instance.MessageOk);
+        }
+    }
+}
