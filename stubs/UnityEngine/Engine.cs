@@ -108,15 +108,6 @@ namespace UnityEngine
             foreach (var mb in LiveComponents().OfType<MonoBehaviour>().ToList()) Invoke(mb, message, arg);
         }
 
-        /// <summary>Destroys every object and restarts time: a new, empty scene.</summary>
-        public static void Reset()
-        {
-            foreach (var g in LiveObjects().Where(g => g.transform.parent == null)) DestroyNow(g);
-            lock (_objects) _objects.Clear();
-            _pendingDestroy.Clear();
-            Time.Reset();
-        }
-
         static void StepCoroutines(List<MonoBehaviour> behaviours, bool endOfFrame)
         {
             foreach (var mb in behaviours)

@@ -6,11 +6,8 @@ namespace CP.Core
 {
     public class ViewAnimator : MonoBehaviour
     {
-        public bool IsShown { get; private set; }
-
         public void Show(bool show, bool wasBack = false, bool animateInstantly = false)
         {
-            IsShown = show;
             gameObject.SetActive(show);
         }
 

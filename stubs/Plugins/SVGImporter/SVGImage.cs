@@ -8,7 +8,6 @@ namespace SVGImporter
     public class SVGImage : MaskableGraphic
     {
         public SVGAsset vectorGraphics { get; set; }
-        public bool preserveAspect { get; set; }
     }
 
     /// <summary>Vector art; the stand-in holds its name only (missing art is a blank placeholder).</summary>
