@@ -17,11 +17,15 @@ public static class Scene
 {
     static readonly Assembly Game = typeof(BaseView).Assembly;
 
-    /// <summary>Overlays the scene holds beside the managers, views and pages.</summary>
-    static readonly Type[] Overlays =
+    /// <summary>
+    /// What the scene holds beside the managers, views and pages: the footer and the popups, active
+    /// to hear their events (a popup shows its CanvasG itself), and overlays hidden until the game
+    /// shows them.
+    /// </summary>
+    static readonly Type[] Overlays = { typeof(Footer), typeof(ChallengePopup), Game.GetType("Assets.Scripts.NEW_GUI.FriendInvitePopup") };
+    static readonly Type[] HiddenOverlays =
     {
-        typeof(Footer), typeof(ChallengePopup), typeof(HelpConnectOverlay), Game.GetType("Assets.Scripts.NEW_GUI.FriendInvitePopup"),
-        typeof(NewsWheelAcceptCategoryOverlay), typeof(NewsWheelQuestionOverlay), typeof(NewsWheelLevelUpoverlay), typeof(NewsWheelOpponentPostGameOverlay),
+        typeof(HelpConnectOverlay), typeof(NewsWheelAcceptCategoryOverlay), typeof(NewsWheelQuestionOverlay), typeof(NewsWheelLevelUpoverlay), typeof(NewsWheelOpponentPostGameOverlay),
     };
 
     /// <summary>The views that no class of their own shows: a plain BaseView each.</summary>
@@ -118,10 +122,8 @@ public static class Scene
             var component = go.AddComponent(type);
             Roots[type] = component;
             if (component is BaseView) views.Add(SetUpView((BaseView)component, ViewTypes[type]));
-            // Views, pages, the connect overlay and the news wheel's overlays start hidden: navigation
-            // and the wheel show them. The popups stay active to hear their events and show their
-            // CanvasG themselves.
-            if (component is BaseView || component is Page || type == typeof(HelpConnectOverlay) || type.Name.StartsWith("NewsWheel")) go.SetActive(false);
+            // Views and pages start hidden: navigation shows them.
+            if (component is BaseView || component is Page || HiddenOverlays.Contains(type)) go.SetActive(false);
         }
         foreach (var viewType in PlainViews)
         {
@@ -182,7 +184,7 @@ public static class Scene
     static IEnumerable<Type> RootTypes()
     {
         return Game.GetTypes().Where(t => t.IsClass && !t.IsAbstract && !t.ContainsGenericParameters && typeof(MonoBehaviour).IsAssignableFrom(t)
-            && (IsSingleton(t) || ViewTypes.ContainsKey(t) || typeof(Page).IsAssignableFrom(t) || Overlays.Contains(t)));
+            && (IsSingleton(t) || ViewTypes.ContainsKey(t) || typeof(Page).IsAssignableFrom(t) || Overlays.Contains(t) || HiddenOverlays.Contains(t)));
     }
 
     static bool IsSingleton(Type t)

@@ -56,7 +56,6 @@ public class AppStateManager : Singleton<AppStateManager>
     {
         Singleton<NavigationManager>.Instance.ShowView(Views.Loading);
 
-        Enter(AppStates.Connecting);
         var connection = Singleton<ConnectionManager>.Instance;
         while (connection.GoogleConnection != GoogleConnectionState.Connected)
         {
@@ -71,7 +70,6 @@ public class AppStateManager : Singleton<AppStateManager>
             }
         }
 
-        Enter(AppStates.SigningIn);
         bool? signedIn = false;
         while (signedIn == false)
         {
@@ -87,7 +85,6 @@ public class AppStateManager : Singleton<AppStateManager>
             }
         }
 
-        Enter(AppStates.LoadingData);
         _allManagersHaveData = true;
         IDataManager user = Singleton<UserManager>.Instance;
         // The languages' stored data comes before the user's, whose update reads the current
@@ -136,7 +133,6 @@ public class AppStateManager : Singleton<AppStateManager>
         // Starts the hub connection now that its pushes are subscribed.
         Singleton<SignalrManager>.Instance.Reconnect(false, true);
 
-        Enter(AppStates.Ready);
         Singleton<NavigationManager>.Instance.ShowView(Views.ScrollerProfile);
     }
 
@@ -148,11 +144,6 @@ public class AppStateManager : Singleton<AppStateManager>
             _allManagersHaveData &= ok;
             _pendingLoads--;
         });
-    }
-
-    void Enter(AppStates state)
-    {
-        DebugManager.Log("App state: " + state);
     }
 
     public override void OnApplicationQuit()

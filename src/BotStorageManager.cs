@@ -52,7 +52,7 @@ public class BotStorageManager : Singleton<BotStorageManager>
     {
         if (doIt)
         {
-            StorageManager.Save(key, Mathf.Max(0, StorageManager.Load<int>(key)) + 1);
+            StorageManager.Save(key, StorageManager.Load<int>(key) + 1);
         }
     }
 }

@@ -2,13 +2,10 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// The game's log, and the debug mode that shows extra features (off unless set in the scene or by
-/// the setting GAME_DEBUG=1).
+/// The game's log, and the debug mode that shows extra features (on with the setting GAME_DEBUG=1).
 /// </summary>
 public class DebugManager : Singleton<DebugManager>
 {
-    [SerializeField] bool _isDebug;
-
     public static void Log(object message)
     {
         Debug.Log(message);
@@ -21,7 +18,7 @@ public class DebugManager : Singleton<DebugManager>
 
     public bool IsDebug()
     {
-        return _isDebug || Environment.GetEnvironmentVariable("GAME_DEBUG") == "1";
+        return Environment.GetEnvironmentVariable("GAME_DEBUG") == "1";
     }
 
     public void AddHandlerRefreshDataContinous(string handlerName, bool didRefresh, TimeSpan timeUntilNextRefresh)

@@ -14,7 +14,4 @@ public interface IDataHandler
 
     bool IsDataReady { get; }
     bool KeepLocalDataOnLogout { get; }
-
-    event Action DataReady;
-    event Action DataUpdated;
 }

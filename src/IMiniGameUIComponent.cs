@@ -11,6 +11,4 @@ public interface IMiniGameUIComponent
 
     void Initialize(MiniGame game, MiniGameContext context);
     void ResetAll();
-    void Hide();
-    void Show();
 }

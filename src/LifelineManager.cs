@@ -13,7 +13,7 @@ public class LifelineManager : DataManager<LifelineManager>
 
     public List<Lifeline> Lifelines
     {
-        get { return _lifelineHandler.Data ?? new List<Lifeline>(); }
+        get { return _lifelineHandler.Data; }
     }
 
     protected override void Awake()

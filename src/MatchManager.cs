@@ -122,7 +122,6 @@ public class MatchManager : Singleton<MatchManager>
     #region asking for a match
     public void RequestMatch(Category category, bool ranked, AnalyticsKeys.MatchActionTypes actionType)
     {
-        DebugManager.Log("MatchManager:RequestMatch() " + actionType);
         MatchRequest request = NewRequest(category, ranked, null);
         _pendingRequest = request;
         MatchProxy.RequestMatch(request).ContinueWith(t =>
@@ -152,7 +151,6 @@ public class MatchManager : Singleton<MatchManager>
 
     public void ChallengeFriend(Category category, Guid friendId, AnalyticsKeys.MatchActionTypes actionType)
     {
-        DebugManager.Log("MatchManager:ChallengeFriend() " + actionType);
         MatchRequest request = NewRequest(category, false, friendId);
         _pendingRequest = request;
         MatchProxy.ChallengeFriend(request).ContinueWith(t =>

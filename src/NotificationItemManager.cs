@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Threading.Tasks;
 using Think.Data.Models;
 
@@ -26,9 +25,10 @@ public class NotificationItemManager : Singleton<NotificationItemManager>
     /// </summary>
     public DateTime LastReview { get; private set; }
 
-    public PushRegistrationHandler PushRegistration { get; private set; }
     public LocalPushScheduler LocalPushScheduler { get; private set; }
     public LocalPushReciever LocalPushReciever { get; private set; }
+
+    private PushRegistrationHandler _pushRegistration;
 
     protected override void Awake()
     {
@@ -36,7 +36,7 @@ public class NotificationItemManager : Singleton<NotificationItemManager>
         NotificationItems = StorageManager.Load<List<NotificationItem>>(ITEMS_KEY) ?? new List<NotificationItem>();
         LastReview = StorageManager.Load<DateTime>(LAST_REVIEW_KEY);
 
-        PushRegistration = new PushRegistrationHandler();
+        _pushRegistration = new PushRegistrationHandler();
         LocalPushScheduler = new LocalPushScheduler();
         LocalPushReciever = new LocalPushReciever();
 
@@ -61,12 +61,12 @@ public class NotificationItemManager : Singleton<NotificationItemManager>
 
     private void OnLoggedIn()
     {
-        PushRegistration.Register(success => DebugManager.Log("Push registration: " + success));
+        _pushRegistration.Register(null);
     }
 
     private void OnLoggedOut()
     {
-        PushRegistration.ClearPushRegistration();
+        _pushRegistration.ClearPushRegistration();
     }
 
     /// <summary>

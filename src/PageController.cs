@@ -37,7 +37,8 @@ public class PageController : Singleton<PageController>
     }
 
     /// <summary>
-    /// The user page keeps what it showed last; Last, the only entry the game names, opens it so.
+    /// The user page has one layout, so the entry (Last is the only one the game names) changes
+    /// nothing.
     /// </summary>
     public void ShowUserPage(User user, UserPage.UserPageEntry entry)
     {

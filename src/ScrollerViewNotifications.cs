@@ -14,13 +14,15 @@ public class ScrollerViewNotifications : BaseView
     public const string HEADERTYPE_OLDER = "header_older";
     public const string HEADERTYPE_EMPTY = "header_empty";
 
-    // The list (minigames): recent rows are those created since the user last looked, older rows
-    // the rest, each part under its header, newest first; an empty list shows the empty header.
     public SimpleScroller Scroller;
     public GameObject NotificationItemPrefab;
 
     private DateTime _lastReview;
 
+    /// <summary>
+    /// Recent rows are those created since the user last looked, older rows the rest, each part
+    /// under its header, newest first; an empty list shows the empty header.
+    /// </summary>
     public override void UpdateView(Guid? id = null)
     {
         Singleton<NotificationItemManager>.Instance.RefreshData(success =>

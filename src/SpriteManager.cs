@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 
 /// <summary>
-/// The country flags by flag code; a flag the game does not hold is a blank placeholder.
+/// The country flags by flag code.
 /// </summary>
 public class SpriteManager : Singleton<SpriteManager>
 {
@@ -11,12 +11,6 @@ public class SpriteManager : Singleton<SpriteManager>
 
     public Sprite GetFlag(string flagCode)
     {
-        var flag = Flags.FirstOrDefault(x => x.name == flagCode);
-        if (flag == null)
-        {
-            flag = Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), new Vector2(0.5f, 0.5f));
-            flag.name = flagCode;
-        }
-        return flag;
+        return Flags.FirstOrDefault(x => x.name == flagCode);
     }
 }

@@ -9,11 +9,19 @@ using System.Threading.Tasks;
 /// </summary>
 public class ThreadManager : Singleton<ThreadManager>
 {
+    private static int _mainThreadId;
+
     private readonly ConcurrentQueue<Action> _mainThreadActions = new ConcurrentQueue<Action>();
 
     public static bool IsMainThread
     {
-        get { return Thread.CurrentThread.ManagedThreadId == UnityEngine.Engine.MainThreadId; }
+        get { return Thread.CurrentThread.ManagedThreadId == _mainThreadId; }
+    }
+
+    protected override void Awake()
+    {
+        base.Awake();
+        _mainThreadId = Thread.CurrentThread.ManagedThreadId;
     }
 
     /// <summary>

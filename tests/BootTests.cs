@@ -4,6 +4,7 @@ using System.Linq;
 using Think.Data.Models;
 using UnityEngine;
 using Xunit;
+using static GameFixture;
 
 /// <summary>
 /// The start (issue 4): the boot to the home view and its footer, footer navigation and pages, the
@@ -29,9 +30,9 @@ public class BootTests
     public void Boot_SignsInTheDevicesGuest_AndReachesTheHomeViewWithTheFootersTabs()
     {
         // The fixture has run the boot to the home view.
-        lock (GameServer.GameServerHost.Store)
+        lock (Store)
         {
-            Assert.Equal(GameServer.GameServerHost.Store.Installs[AppStateManager.Instance.InstallId], UserManager.MyUserId);
+            Assert.Equal(Store.Installs[AppStateManager.Instance.InstallId], UserManager.MyUserId);
         }
         Assert.Equal(UserManager.Instance.CurrentUser.LanguageId, LanguageManager.Instance.CurrentUILanguage.Id);
 
@@ -109,8 +110,9 @@ public class BootTests
         Assert.Equal("Navnejagt", requested.Title);
         Assert.Equal("about Navnejagt", requested.Description);
 
-        Assert.Equal("Name Hunter", ready(both, german).Title);
-        Assert.Equal("about Name Hunter", ready(both, german).Description);
+        var inEnglish = ready(both, german);
+        Assert.Equal("Name Hunter", inEnglish.Title);
+        Assert.Equal("about Name Hunter", inEnglish.Description);
 
         var first = ready(new Dictionary<Guid, string> { { danish, "Navnejagt" }, { german, "Namensjagd" } }, Guid.NewGuid());
         Assert.Equal("Navnejagt", first.Title);

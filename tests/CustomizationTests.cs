@@ -3,6 +3,7 @@ using System.Linq;
 using Think.Data.Models;
 using UnityEngine;
 using Xunit;
+using static GameFixture;
 
 /// <summary>
 /// Squad and kit customization (issue 14): the squad and kits pages of the customization footer,
@@ -53,6 +54,6 @@ public class CustomizationTests
         _fixture.Host.RunFrames(3f);
 
         Assert.False(UserManager.Instance.CurrentUser.CanCustomizePlayers);
-        lock (GameServer.GameServerHost.Store) Assert.False(GameServer.GameServerHost.Store.UserById(UserManager.MyUserId).CanCustomizePlayers);
+        lock (Store) Assert.False(Store.UserById(UserManager.MyUserId).CanCustomizePlayers);
     }
 }

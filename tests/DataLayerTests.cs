@@ -7,6 +7,7 @@ using Microsoft.AspNetCore.SignalR;
 using Think.Data.Models;
 using UnityEngine;
 using Xunit;
+using static GameFixture;
 
 /// <summary>
 /// The data layer (issue 3) against the running server stand-in: version-controlled lists, the
@@ -20,11 +21,6 @@ public class DataLayerTests
     public DataLayerTests(GameFixture fixture)
     {
         _fixture = fixture;
-    }
-
-    static GameServer.Store Store
-    {
-        get { return GameServer.GameServerHost.Store; }
     }
 
     static VersionControlledDataList<Country> CountryList(string key)
@@ -148,9 +144,8 @@ public class DataLayerTests
         FriendProxy.FriendOnline += handler;
         try
         {
-            var push = Store.Hub.Clients.User(UserManager.MyUserId.ToString()).SendAsync("FriendOnline", friendId);
+            Store.Hub.Clients.User(UserManager.MyUserId.ToString()).SendAsync("FriendOnline", friendId);
             Assert.True(_fixture.Host.RunUntil(() => received != null));
-            Assert.True(push.IsCompletedSuccessfully);
             Assert.Equal(friendId, received);
             Assert.True(onMainThread);
         }

@@ -8,6 +8,7 @@ using Think.Data.Models;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static GameFixture;
 
 /// <summary>
 /// Friends, challenges and the account (issue 9): a challenge to a friend and its answer, friend
@@ -16,9 +17,6 @@ using Xunit;
 [Collection("game")]
 public class FriendsTests
 {
-    static readonly Guid PremierLeague = new Guid("9a38e802-398b-5395-af9c-efdf3701d6eb");
-    static readonly Guid English = new Guid("14f241af-384a-4463-bb8b-745fb1c79fd2");
-
     readonly GameFixture _fixture;
 
     public FriendsTests(GameFixture fixture)
@@ -26,35 +24,11 @@ public class FriendsTests
         _fixture = fixture;
     }
 
-    static GameServer.Store Store
-    {
-        get { return GameServer.GameServerHost.Store; }
-    }
-
-    /// <summary>A new player in the server's store with a name of its own; returns its token.</summary>
-    static string NewPlayer(string firstName, out User user)
-    {
-        lock (Store)
-        {
-            user = Store.NewGuest();
-            user.FirstName = firstName;
-            return Store.NewToken(user);
-        }
-    }
-
-    static T Active<T>() where T : Component
-    {
-        return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(x => x.gameObject.activeInHierarchy);
-    }
-
     /// <summary>A new player who is the user's friend; returns its token.</summary>
     string NewFriend(string firstName, out User friend)
     {
-        var token = NewPlayer(firstName, out friend);
-        var id = friend.Id;
-        lock (Store) Store.Friendships.Add(new[] { id, UserManager.MyUserId });
-        Engine.Run(() => FriendManager.Instance.RefreshData());
-        Assert.True(_fixture.Host.RunUntil(() => FriendManager.Instance.Friendsx.Any(x => x.FriendId == id)));
+        var token = _fixture.NewPlayer(firstName, out friend);
+        _fixture.MakeFriend(friend.Id);
         return token;
     }
 
@@ -73,7 +47,7 @@ public class FriendsTests
     {
         Assert.True(_fixture.Host.RunUntil(() => MatchManager.CurrentMatch != null && MatchManager.CurrentMatch.HomeId == homeId && MatchManager.CurrentMatch.AwayId == awayId));
         Assert.True(_fixture.Host.RunUntil(() => NavigationManager.Instance.CurrentViewType == Views.Preview));
-        lock (Store) Assert.Equal(PremierLeague, Store.Matches[MatchManager.CurrentMatch.Id].CategoryId);
+        lock (Store) Assert.Equal(MatchDriver.PremierLeague, Store.Matches[MatchManager.CurrentMatch.Id].CategoryId);
         Engine.Run(() => MatchManager.Instance.ForfeitMatch(MatchManager.CurrentMatch.Id));
         Assert.True(_fixture.Host.RunUntil(() => MatchManager.CurrentMatchResult != null));
     }
@@ -85,17 +59,11 @@ public class FriendsTests
         var token = NewFriend("Chris", out friend);
         string pushed = null;
         var hub = Listen(token, "ChallengeRequest", x => pushed = x);
-        var tutorialKey = "tutorial_had_" + TutorialType.match_overall;
-        var hadTutorial = StorageManager.Load<bool>(tutorialKey);
+        // After the match tutorial the category page lists the friends; a tap challenges one.
+        var hadTutorial = MatchDriver.SetTutorialHad(true);
         try
         {
-            // After the match tutorial the category page lists the friends; a tap challenges one.
-            StorageManager.Save(tutorialKey, true);
-            _fixture.GoHome();
-            Category category = null;
-            Engine.Run(() => CategoryManager.Instance.GetCategoryNew(PremierLeague, English, x => category = x));
-            Assert.True(_fixture.Host.RunUntil(() => category != null));
-            Engine.Run(() => PageController.Instance.ShowCategoryPage(category, false));
+            MatchDriver.OpenCategoryPage(_fixture);
             FindFriendsElement row = null;
             Assert.True(_fixture.Host.RunUntil(() => (row = UnityEngine.Object.FindObjectsOfType<FindFriendsElement>().FirstOrDefault(x => x.gameObject.activeInHierarchy && x.TeamName.text == friend.TeamName)) != null));
             Engine.Run(row.OnClick);
@@ -104,7 +72,7 @@ public class FriendsTests
             var request = JsonConvert.DeserializeObject<MatchRequest>(pushed);
             Assert.Equal(UserManager.MyUserId, request.UserId);
             Assert.Equal(friend.Id, request.OpponentId);
-            Assert.Equal(PremierLeague, request.CategoryId);
+            Assert.Equal(MatchDriver.PremierLeague, request.CategoryId);
 
             // The friend accepts: the challenger's game confirms and the match opens, the challenger at home.
             Assert.Equal("true", _fixture.Post(token, "matches/ChallengeReply", new { challenge = request, reply = true }));
@@ -112,7 +80,7 @@ public class FriendsTests
         }
         finally
         {
-            StorageManager.Save(tutorialKey, hadTutorial);
+            MatchDriver.SetTutorialHad(hadTutorial);
             hub.DisposeAsync().AsTask().Wait();
             _fixture.GoHome();
         }
@@ -128,7 +96,7 @@ public class FriendsTests
         var popup = UnityEngine.Object.FindObjectOfType<ChallengePopup>();
         Func<MatchRequest> challenge = () =>
         {
-            var request = new MatchRequest { Id = Guid.NewGuid(), OpponentId = UserManager.MyUserId, CategoryId = PremierLeague, LanguageId = English };
+            var request = new MatchRequest { Id = Guid.NewGuid(), OpponentId = UserManager.MyUserId, CategoryId = MatchDriver.PremierLeague, LanguageId = MatchDriver.English };
             Assert.Equal("true", _fixture.Post(token, "matches/ChallengeFriend", new { request }));
             // Answered once faded in (the fade ends a frame after the popup is fully shown).
             Assert.True(_fixture.Host.RunUntil(() => popup.CanvasG.alpha >= 1 && popup.Name.text == friend.FullName));
@@ -163,8 +131,8 @@ public class FriendsTests
     {
         _fixture.GoHome();
         User first, second;
-        var firstToken = NewPlayer("Dana", out first);
-        var secondToken = NewPlayer("Eli", out second);
+        var firstToken = _fixture.NewPlayer("Dana", out first);
+        var secondToken = _fixture.NewPlayer("Eli", out second);
         Assert.Equal("true", _fixture.Post(firstToken, "friends/FriendRequest", new { userId = UserManager.MyUserId }));
         Assert.Equal("true", _fixture.Post(secondToken, "friends/FriendRequest", new { userId = UserManager.MyUserId }));
 

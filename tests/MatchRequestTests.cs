@@ -4,6 +4,7 @@ using Think.Analytics;
 using Think.Data.Models;
 using UnityEngine;
 using Xunit;
+using static GameFixture;
 
 /// <summary>
 /// Asking for a match (issue 6): a ranked request on the category page reaches a match against
@@ -17,11 +18,6 @@ public class MatchRequestTests
     public MatchRequestTests(GameFixture fixture)
     {
         _fixture = fixture;
-    }
-
-    static GameServer.Store Store
-    {
-        get { return GameServer.GameServerHost.Store; }
     }
 
     [Fact]
@@ -43,7 +39,7 @@ public class MatchRequestTests
             Assert.True(match.IsRanked);
             Assert.True(MatchManager.IsPlayingRandom);
             Assert.False(MatchManager.Instance.IsTutorialMatch);
-            Assert.Equal(match.AwayTeamName, MatchDriver.Active<PreviewView>().AwayTeamName.text);
+            Assert.Equal(match.AwayTeamName, Active<PreviewView>().AwayTeamName.text);
             // The preview goes on to the match.
             Assert.True(_fixture.Host.RunUntil(() => NavigationManager.Instance.CurrentViewType == Views.Match, 10f));
         }

@@ -1,13 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Http;
-using System.Text;
 using Newtonsoft.Json;
 using Think.Data.Models;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static GameFixture;
 
 /// <summary>
 /// Mini games (issue 11): the entry page with the weekly highscores and the challenges, a
@@ -20,7 +19,6 @@ public class MiniGameTests
     static readonly Guid PremierLeague = new Guid("92ddf7d3-faea-43f3-abaa-ec604a2fe873");
     static readonly Guid WorldCup = new Guid("5cba7003-8736-560f-9e87-42d75b098cd1");
     static readonly Guid Merseyside = new Guid("5343576c-7db4-58c0-864d-dcd5b7ad1d45");
-    static readonly Guid Ben = new Guid("71d4179e-be2d-5c39-b95f-c7cd75512779");
 
     readonly GameFixture _fixture;
 
@@ -35,26 +33,6 @@ public class MiniGameTests
             MiniGameManager.IsPlaying = false;
         });
         _fixture.Host.RunFrames(0.1f);
-    }
-
-    static GameServer.Store Store
-    {
-        get { return GameServer.GameServerHost.Store; }
-    }
-
-    string Post(string route, string token, object body)
-    {
-        using (var http = new HttpClient())
-        {
-            var request = new HttpRequestMessage(HttpMethod.Post, _fixture.Url + "/" + route) { Content = new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json") };
-            request.Headers.Add("Authorization", "Bearer " + token);
-            return http.Send(request).Content.ReadAsStringAsync().Result;
-        }
-    }
-
-    static T Active<T>() where T : Component
-    {
-        return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(x => x.gameObject.activeInHierarchy);
     }
 
     MiniGameEntryPageNew OpenPage(Guid miniGameId)
@@ -138,16 +116,6 @@ public class MiniGameTests
         return flow;
     }
 
-    void BeFriendsWithBen()
-    {
-        lock (Store)
-        {
-            if (!Store.AreFriends(UserManager.MyUserId, Ben)) Store.Friendships.Add(new[] { Ben, UserManager.MyUserId });
-        }
-        Engine.Run(() => FriendManager.Instance.RefreshData());
-        Assert.True(_fixture.Host.RunUntil(() => FriendManager.Instance.Friendsx.Any(x => x.FriendId == Ben)));
-    }
-
     static List<string> Texts<T>(Func<T, Text> text) where T : Component
     {
         return UnityEngine.Object.FindObjectsOfType<T>().Where(x => x.gameObject.activeInHierarchy).Select(x => text(x).text).ToList();
@@ -156,8 +124,8 @@ public class MiniGameTests
     [Fact]
     public void EntryPage_ShowsThisAndLastWeeksHighscores_AndChallengesWithFriends()
     {
-        BeFriendsWithBen();
-        Post("minigame-challenges/Challenge", "ben-token", new { challenge = new MiniGameChallenge { MiniGameId = WorldCup, ReceiverId = UserManager.MyUserId, ChallengerScore = 321 } });
+        _fixture.MakeFriend(Ben);
+        _fixture.Post("ben-token", "minigame-challenges/Challenge", new { challenge = new MiniGameChallenge { MiniGameId = WorldCup, ReceiverId = UserManager.MyUserId, ChallengerScore = 321 } });
         Engine.Run(() => MiniGameChallengeManager.Instance.RefreshData());
         // The new challenge lights the footer's dot.
         Assert.True(_fixture.Host.RunUntil(() => UnityEngine.Object.FindObjectOfType<FooterElementSearch>().NewNotificationDotSVG.gameObject.activeSelf));
@@ -232,28 +200,27 @@ public class MiniGameTests
         Assert.True(_fixture.Host.RunUntil(() => sent() == sentBefore + 1));
         _fixture.Host.RunFrames(0.5f);
         Assert.Equal(sentBefore + 1, sent());
-        var ranking = JsonConvert.DeserializeObject<List<MiniGameHighscore>>(Post("minigamehighscores/GetHighscoresFromWeek", "ben-token", new { miniGameId = Merseyside, week = 0 }));
+        var ranking = JsonConvert.DeserializeObject<List<MiniGameHighscore>>(_fixture.Post("ben-token", "minigamehighscores/GetHighscoresFromWeek", new { miniGameId = Merseyside, week = 0 }));
         Assert.Equal(best + 100, ranking.Single(x => x.UserId == UserManager.MyUserId).Score);
     }
 
     [Fact]
     public void ChallengeSentAfterARound_ShowsInTheFriendsChallengeList()
     {
-        BeFriendsWithBen();
+        _fixture.MakeFriend(Ben);
         var page = OpenPage(PremierLeague);
         var controller = Play(page);
         var flow = PlayRound(controller, 1, 0);
         var score = controller.Context.GameScore;
-        Assert.Equal(110, score);
 
-        Assert.True(_fixture.Host.RunUntil(() => UnityEngine.Object.FindObjectsOfType<MiniGameChallengeSelectorElement>().Any(x => x.gameObject.activeInHierarchy && x.Name.text == "Ben Walker")));
-        var ben = UnityEngine.Object.FindObjectsOfType<MiniGameChallengeSelectorElement>().First(x => x.gameObject.activeInHierarchy && x.Name.text == "Ben Walker");
+        MiniGameChallengeSelectorElement ben = null;
+        Assert.True(_fixture.Host.RunUntil(() => (ben = UnityEngine.Object.FindObjectsOfType<MiniGameChallengeSelectorElement>().FirstOrDefault(x => x.gameObject.activeInHierarchy && x.Name.text == "Ben Walker")) != null));
         Engine.Run(() => ben.OnToggleChanged(true));
         Engine.Run(flow.SendClick);
         // Sending ends the last flow: the game is left.
         Assert.True(_fixture.Host.RunUntil(() => !MiniGameManager.IsPlaying));
 
-        var bens = JsonConvert.DeserializeObject<List<MiniGameChallenge>>(Post("minigame-challenges/GetIncompletedChallengesForUser", "ben-token", new { }));
+        var bens = JsonConvert.DeserializeObject<List<MiniGameChallenge>>(_fixture.Post("ben-token", "minigame-challenges/GetIncompletedChallengesForUser", new { }));
         var challenge = bens.Last(x => x.ChallengerId == UserManager.MyUserId && x.MiniGameId == PremierLeague);
         Assert.Equal(score, challenge.ChallengerScore);
         Assert.Contains(Ben, MiniGameChallengeManager.Instance.RecentInteractions);

@@ -3,6 +3,7 @@ using System.Linq;
 using Think.Data.Models;
 using UnityEngine;
 using Xunit;
+using static GameFixture;
 
 /// <summary>
 /// The news wheel (issue 12): a spin costs a life unless the spinner holds a heart, right answers
@@ -12,8 +13,6 @@ using Xunit;
 [Collection("game")]
 public class NewsWheelTests
 {
-    static readonly Guid Ben = new Guid("71d4179e-be2d-5c39-b95f-c7cd75512779");
-
     readonly GameFixture _fixture;
 
     public NewsWheelTests(GameFixture fixture)
@@ -22,8 +21,6 @@ public class NewsWheelTests
     }
 
     static T Get<T>() where T : Component { return Scene.Get<T>(); }
-
-    static GameServer.Store Store { get { return GameServer.GameServerHost.Store; } }
 
     /// <summary>The user's progress (a new object after each fetch).</summary>
     static NewsGameUserObject Data { get { return NewsGameManager.Instance.UserData; } }
@@ -64,16 +61,6 @@ public class NewsWheelTests
         _fixture.Host.Execute("tap NewsWheelAcceptCategoryOverlay.PlayClick");
         Answer(true);
         _fixture.Host.Execute("tap NewsWheelOpponentPostGameOverlay.OKClick");
-    }
-
-    /// <summary>Ben's request, sent while the user is on the News tab (the home view's popup shows
-    /// only on the home views), accepted.</summary>
-    void MakeBenAFriend()
-    {
-        if (FriendManager.Instance.Friendsx.Exists(x => x.FriendId == Ben && x.State == FriendState.FRIENDS)) return;
-        _fixture.Post("ben-token", "friends/FriendRequest", new { userId = UserManager.MyUserId });
-        Engine.Run(() => FriendManager.Instance.AcceptFriendRequest(Ben, ok => { }));
-        Assert.True(_fixture.Host.RunUntil(() => FriendManager.Instance.Friendsx.Exists(x => x.FriendId == Ben && x.State == FriendState.FRIENDS)));
     }
 
     void BenAnswers(NewsItem item, bool right)
@@ -131,7 +118,7 @@ public class NewsWheelTests
         var levelItem = NewsItemManager.Instance.NewsItems.Single(x => x.IsLevelQuestion && !NewsItemManager.Instance.NewsItemAnswers.Exists(a => a.NewsItemId == x.Id));
 
         // A friend answered it too: the result shows after the level screen.
-        MakeBenAFriend();
+        _fixture.MakeFriend(Ben);
         BenAnswers(levelItem, false);
         OpenNews(true);
         Engine.Run(() => Get<NewsWheelQuestionOverlay>().ShowWithQuestion(levelItem));
@@ -149,7 +136,7 @@ public class NewsWheelTests
     public void AFriendsAnswerToTheSameItem_ShowsOnTheAcceptAndTheOpponentOverlay()
     {
         OpenNews(true);
-        MakeBenAFriend();
+        _fixture.MakeFriend(Ben);
         // Ben has answered every item wrong; the tab, opened again, fetches the answers.
         foreach (var item in NewsItemManager.Instance.NewsItems) BenAnswers(item, false);
         OpenNews(true);
@@ -160,6 +147,8 @@ public class NewsWheelTests
 
         _fixture.Host.Execute("tap NewsWheelAcceptCategoryOverlay.PlayClick");
         Answer(true);
+        // A level item the spin may land on shows the level screen first.
+        if (Get<NewsWheelLevelUpoverlay>().gameObject.activeSelf) _fixture.Host.Execute("tap NewsWheelLevelUpoverlay.ContinueClick");
         var post = Get<NewsWheelOpponentPostGameOverlay>();
         Assert.True(post.gameObject.activeSelf);
         Assert.Equal("YOU WIN", post.Header.text);

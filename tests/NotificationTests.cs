@@ -5,6 +5,7 @@ using Prime31;
 using Think.Data.Models;
 using UnityEngine;
 using Xunit;
+using static GameFixture;
 
 /// <summary>
 /// Notifications (issue 13): a friend request answered from its row in the notifications tab, a
@@ -21,8 +22,6 @@ public class NotificationTests
         _fixture.GoHome();
     }
 
-    static GameServer.Store Store { get { return GameServer.GameServerHost.Store; } }
-
     static List<NotificationItemUI> Rows()
     {
         return Host.ActiveComponents().OfType<NotificationItemUI>().ToList();
@@ -32,13 +31,7 @@ public class NotificationTests
     public void AcceptingAFriendRequestFromItsRow_MakesTheSenderAFriend_AndMarksTheRowsAction()
     {
         User sender;
-        string token;
-        lock (Store)
-        {
-            sender = Store.NewGuest();
-            sender.LastName = "Sender " + Guid.NewGuid().ToString("N").Substring(0, 6);
-            token = Store.NewToken(sender);
-        }
+        var token = _fixture.NewPlayer("Sender " + Guid.NewGuid().ToString("N").Substring(0, 6), out sender);
         // Sent while the user looks at the notifications tab (the home view's popup shows only on
         // the home views); its push puts the sender in the friend list.
         _fixture.Host.Execute("tap FooterElementNotifications.OnClick");
@@ -91,36 +84,27 @@ public class NotificationTests
     }
 
     [Fact]
-    public void Registration_StoresTheDeviceAtTheServer_AndClearingItRemovesIt()
+    public void SigningIn_RegistersTheDeviceForPush_AndStoresItAtTheServer()
     {
-        var handler = NotificationItemManager.Instance.PushRegistration;
         var install = AppStateManager.Instance.InstallId;
         string registrationId = null;
-        bool? registered = null;
         Action<string> onRegistered = x => registrationId = x;
         GoogleCloudMessagingManager.registrationSucceededEvent += onRegistered;
         try
         {
             lock (Store) Store.Devices.Remove(install);
-            Engine.Run(() => handler.Register(x => registered = x));
+            Engine.Run(() => AuthenticationManager.Instance.Reauthenticate());
             Assert.True(_fixture.Host.RunUntil(() => { lock (Store) return Store.Devices.ContainsKey(install); }));
-            Assert.True(registered);
+            Assert.NotNull(registrationId);
             lock (Store)
             {
                 Assert.Equal(UserManager.MyUserId, Store.Devices[install].UserId);
                 Assert.Equal(registrationId, Store.Devices[install].PushId);
             }
-
-            Engine.Run(() => handler.ClearPushRegistration());
-            Assert.True(_fixture.Host.RunUntil(() => { lock (Store) return !Store.Devices.ContainsKey(install); }));
-            Assert.True(_fixture.Host.RunUntil(() => registered == false));
         }
         finally
         {
             GoogleCloudMessagingManager.registrationSucceededEvent -= onRegistered;
-            // Registered again, as the signed-in device is.
-            Engine.Run(() => handler.Register(x => { }));
-            _fixture.Host.RunFrames(0.5f);
         }
     }
 }

@@ -4,6 +4,7 @@ using Think.Data.Models;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static GameFixture;
 
 /// <summary>
 /// After the match (issue 8): a won ranked match in the season and the history, promotion and
@@ -19,11 +20,6 @@ public class PostMatchTests
         _fixture = fixture;
     }
 
-    static GameServer.Store Store
-    {
-        get { return GameServer.GameServerHost.Store; }
-    }
-
     static Division Div(int index)
     {
         return DivisionManager.Divisions.Single(x => x.Index == index);
@@ -33,13 +29,7 @@ public class PostMatchTests
     public void WonRankedMatch_AddsItsPointsToTheSeason_AndShowsAsAWinInTheHistory()
     {
         User opponent;
-        string token;
-        lock (Store)
-        {
-            opponent = Store.NewGuest();
-            opponent.FirstName = "Chris";
-            token = Store.NewToken(opponent);
-        }
+        var token = _fixture.NewPlayer("Chris", out opponent);
         var user = UserManager.Instance.CurrentUser;
         var oldSeason = user.CurrentSeason;
         var season = new Season(UserManager.MyUserId, 1, Div(3));
@@ -109,7 +99,7 @@ public class PostMatchTests
                 user.CurrentSeason = new Season(UserManager.MyUserId, 1, Div(division)) { Points = points, MatchesPlayed = 2 };
                 Engine.Run(() => PageController.Instance.ShowDivisionPage(false));
                 _fixture.Host.RunFrames(0.5f);
-                return MatchDriver.Active<DivisionPage>().DivSubHeader.text;
+                return Active<DivisionPage>().DivSubHeader.text;
             };
             Func<int, string> name = index => LanguageManager.Instance.GetString(Div(index).NameString).ToUpper();
             Assert.Contains(name(2), subHeader(3, Div(3).RelegationLimit));
@@ -135,7 +125,7 @@ public class PostMatchTests
             Assert.True(_fixture.Host.RunUntil(() => PageController.Instance.currentPage is PostMatchPAgeManager, 30f));
 
             var match = MatchManager.CurrentMatch;
-            var stats = MatchDriver.Active<PostMatchPageStatistics>().StatObjects;
+            var stats = Active<PostMatchPageStatistics>().StatObjects;
             Func<Guid, int> shots = side => match.Moves.Count(x => x.UserId == side && x.MoveType == MoveType.Shot);
             Func<Guid, int> right = side => match.Moves.Count(x => (x.UserId == side ? x.Answer : x.OpponentAnswer).Choice == 1);
             Assert.Equal(shots(match.HomeId).ToString(), stats[4].HomeValue.text);

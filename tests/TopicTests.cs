@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static GameFixture;
 
 /// <summary>
 /// Topics (issue 10): following and unfollowing a topic from its page, and picking topics to
@@ -22,8 +23,7 @@ public class TopicTests
 
     static List<Guid> ServerFollowed()
     {
-        var store = GameServer.GameServerHost.Store;
-        lock (store) return new List<Guid>(store.FollowedTopics[UserManager.MyUserId]);
+        lock (Store) return new List<Guid>(Store.FollowedTopics[UserManager.MyUserId]);
     }
 
     [Fact]

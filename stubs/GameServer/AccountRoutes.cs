@@ -3,8 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Security.Cryptography;
-using System.Text;
 using Newtonsoft.Json.Linq;
 using Think.Data.Models;
 
@@ -38,15 +36,8 @@ namespace GameServer
                 }
                 return SignIn(c.Store, user);
             };
-            routes["account/FacebookLogin"] = c =>
-            {
-                Guid userId;
-                return c.Store.FacebookLogins.TryGetValue(c.Get<string>("facebookToken") ?? string.Empty, out userId) ? SignIn(c.Store, c.Store.UserById(userId)) : null;
-            };
-            routes["account/IsFacebookUsed"] = c => c.Store.FacebookLogins.ContainsKey(c.Get<string>("facebookToken") ?? string.Empty);
 
             routes["users/GetUser"] = c => c.Me;
-            routes["users/GetSeason"] = c => c.Me.CurrentSeason;
             routes["users/UpdateUser"] = c =>
             {
                 var attribute = c.Get<string>("attribute");
@@ -59,7 +50,8 @@ namespace GameServer
                 return c.Me;
             };
             routes["users/IsEmailAvailable"] = c => EmailIsFree(c.Store, c.Get<string>("email"));
-            // Links an email and password to the user; null when the email is taken.
+            // Links an email to the user (no route signs in by email, so the password is not
+            // kept); null when the email is taken.
             routes["users/AddLogin"] = c =>
             {
                 var email = c.Get<string>("email");
@@ -68,23 +60,7 @@ namespace GameServer
                     return null;
                 }
                 c.Me.Email = email;
-                c.Store.PasswordHashes[c.Me.Id] = Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(c.Get<string>("password") ?? string.Empty)));
                 return c.Me;
-            };
-            // The stand-in cannot ask Facebook about the key: it links any key no other user has.
-            routes["users/AddFacebookLoginAndUpdateUser"] = c =>
-            {
-                var key = c.Get<string>("providerKey");
-                Guid owner;
-                if (string.IsNullOrEmpty(key) || (c.Store.FacebookLogins.TryGetValue(key, out owner) && owner != c.Me.Id))
-                {
-                    return false;
-                }
-                c.Store.FacebookLogins[key] = c.Me.Id;
-                c.Me.FacebookConnect = true;
-                c.Me.FirstName = c.Get<string>("firstName");
-                c.Me.LastName = c.Get<string>("lastName");
-                return true;
             };
 
             routes["economy/GetEconomy"] = c => c.Me.Economy;
@@ -99,12 +75,6 @@ namespace GameServer
                 var installId = c.Get<Guid>("installationId");
                 c.Store.Devices[installId] = new Device { UserId = c.Me.Id, Platform = c.Get<string>("platform"), UUID = installId.ToString(), DeviceId = installId.ToString(), PushId = c.Get<string>("pushHandle") };
                 return true;
-            };
-            routes["notifications/UnregisterDevice"] = c =>
-            {
-                var installId = c.Get<Guid>("installationId");
-                Device device;
-                return c.Store.Devices.TryGetValue(installId, out device) && device.UserId == c.Me.Id && c.Store.Devices.Remove(installId);
             };
 
             // Where the caller's address is, when the store knows it.

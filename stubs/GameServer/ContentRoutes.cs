@@ -9,8 +9,8 @@ namespace GameServer
 {
     /// <summary>
     /// The version/, languages/, categories/, favoriteClubs/, countries/, division/, lifelines/
-    /// (list), minigames/, questionbooleans/, tags/, topics/, news/, appNews/, activities/,
-    /// questionsHad/, newsItems/, newsgame/, newsitemfriendanswer/ and notificationitems/ routes.
+    /// (list), minigames/, tags/, topics/, news/, appNews/, activities/, newsItems/, newsgame/,
+    /// newsitemfriendanswer/ and notificationitems/ routes.
     /// </summary>
     static class ContentRoutes
     {
@@ -35,13 +35,11 @@ namespace GameServer
 
             routes["languages/GetAllLanguagesAggregated"] = c => c.Store.Languages;
             routes["languages/GetAllLanguagesAggregatedUpdates"] = c => c.Store.ChangedSince(c.Store.Languages, c.Get<VersionObject>("lastUpdated"));
-            // Keeps the report; answers the key's text when the language has it (an empty pair
-            // when not).
+            // The key's text when the language has it (an empty pair when not).
             routes["languages/RequestMissingStringOnClient"] = c =>
             {
                 var key = c.Get<string>("key");
                 var languageId = c.Get<Guid>("languageId");
-                c.Store.MissingStrings.Add(languageId + " " + key + " " + c.Get<string>("navigationState"));
                 var language = c.Store.Languages.Find(x => x.Id == languageId);
                 string text;
                 return language != null && language.Dictionary.TryGetValue(key, out text) ? new KeyValuePair<string, string>(key, text) : new KeyValuePair<string, string>();
@@ -115,10 +113,6 @@ namespace GameServer
                 return game == null ? null : game.Questions;
             };
 
-            // The mini games' questions.
-            routes["questionbooleans/GetQuestionBooleans"] = c => c.Store.MiniGames.SelectMany(x => x.Questions).ToList();
-            routes["questionbooleans/GetQuestionBooleanUpdates"] = c => c.Store.ChangedSince(c.Store.MiniGames.SelectMany(x => x.Questions).ToList(), c.Get<VersionObject>("lastVersion"));
-
             routes["tags/GetTags"] = c =>
             {
                 List<string> tags;
@@ -135,18 +129,14 @@ namespace GameServer
             routes["topics/FollowTopic"] = c =>
             {
                 var topicId = c.Get<Guid>("topicId");
-                if (!c.Store.Topics.Exists(x => x.Id == topicId) || Followed(c).Exists(x => x.Id == topicId))
+                if (!c.Store.Topics.Exists(x => x.Id == topicId) || FollowedIds(c).Contains(topicId))
                 {
                     return false;
                 }
-                c.Store.FollowedTopics[c.Me.Id].Add(topicId);
+                FollowedIds(c).Add(topicId);
                 return true;
             };
-            routes["topics/UnFollowTopic"] = c =>
-            {
-                Followed(c);
-                return c.Store.FollowedTopics[c.Me.Id].Remove(c.Get<Guid>("topicId"));
-            };
+            routes["topics/UnFollowTopic"] = c => FollowedIds(c).Remove(c.Get<Guid>("topicId"));
             // RelevantDataForUser: the content of the topics the user follows; ProfileView: the
             // content of the other topics.
             routes["topics/GetTopicContentList"] = c =>
@@ -175,7 +165,6 @@ namespace GameServer
                 var friends = c.Store.FriendIds(c.Me.Id);
                 return c.Store.Activities.Where(x => friends.Contains(x.ActorId)).OrderByDescending(x => x.TimeOfActivity).Take(50).ToList();
             };
-            routes["questionsHad/GetQuestionsHad"] = c => c.Store.QuestionsHad(c.Me.Id).Select(x => new QuestionsHad { Id = x }).ToList();
 
             routes["newsItems/GetNewsItems"] = c =>
             {
@@ -250,22 +239,21 @@ namespace GameServer
             return new Topic { Id = topic.Id, Title = topic.Title, ForgroundColor = topic.ForgroundColor, BackgroundColor = topic.BackgroundColor, ImageURL = topic.ImageURL, Content = content.ToList() };
         }
 
+        static List<Guid> FollowedIds(Call c)
+        {
+            c.Store.FollowedTopics.TryAdd(c.Me.Id, new List<Guid>());
+            return c.Store.FollowedTopics[c.Me.Id];
+        }
+
         static List<TopicSeed> Followed(Call c)
         {
-            if (!c.Store.FollowedTopics.ContainsKey(c.Me.Id))
-            {
-                c.Store.FollowedTopics[c.Me.Id] = new List<Guid>();
-            }
-            var ids = c.Store.FollowedTopics[c.Me.Id];
+            var ids = FollowedIds(c);
             return c.Store.Topics.Where(x => ids.Contains(x.Id)).ToList();
         }
 
         static List<NewsItemAnswer> AnswersOf(Store store, Guid userId)
         {
-            if (!store.NewsAnswers.ContainsKey(userId))
-            {
-                store.NewsAnswers[userId] = new List<NewsItemAnswer>();
-            }
+            store.NewsAnswers.TryAdd(userId, new List<NewsItemAnswer>());
             return store.NewsAnswers[userId];
         }
 

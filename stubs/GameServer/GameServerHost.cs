@@ -19,9 +19,9 @@ namespace GameServer
 {
     /// <summary>
     /// Starts the stand-in: Kestrel on the given url, the routes POST /{controller}/{action}[/{id}]
-    /// taking the proxies' name/value pairs as one JSON object and answering JSON, the image upload
-    /// and download, and the "GameHub" hub that pushes to a user. A request carrying
-    /// "Authorization: Bearer &lt;token&gt;" acts as that token's user.
+    /// taking the proxies' name/value pairs as one JSON object and answering JSON, and the
+    /// "GameHub" hub that pushes to a user. A request carrying "Authorization: Bearer
+    /// &lt;token&gt;" acts as that token's user.
     /// </summary>
     public static class GameServerHost
     {
@@ -63,8 +63,6 @@ namespace GameServer
                 await next();
             });
             app.MapHub<GameHub>("/GameHub");
-            app.MapPost("/image/upload", context => UploadImage(store, context));
-            app.MapGet("/image/{**name}", context => GetImage(store, context));
             app.MapPost("/{controller}/{action}/{id?}", context => Handle(store, context));
 
             app.StartAsync().GetAwaiter().GetResult();
@@ -142,34 +140,6 @@ namespace GameServer
             {
                 await clients.User(push.UserId.ToString()).SendAsync(push.Method, JsonDocument.Parse(push.Argument).RootElement);
             }
-        }
-
-        static async Task UploadImage(Store store, HttpContext context)
-        {
-            var form = await context.Request.ReadFormAsync();
-            lock (store)
-            {
-                store.Images[form["filename"]] = Convert.FromBase64String(form["file"]);
-            }
-            context.Response.ContentType = "application/json";
-            await context.Response.WriteAsync("true");
-        }
-
-        static async Task GetImage(Store store, HttpContext context)
-        {
-            var name = (string)context.Request.RouteValues["name"];
-            byte[] bytes;
-            lock (store)
-            {
-                store.Images.TryGetValue(name, out bytes);
-            }
-            if (bytes == null)
-            {
-                context.Response.StatusCode = 404;
-                return;
-            }
-            context.Response.ContentType = name.EndsWith(".png") ? "image/png" : "image/jpeg";
-            await context.Response.Body.WriteAsync(bytes);
         }
 
         /// <summary>

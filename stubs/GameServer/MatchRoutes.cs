@@ -335,10 +335,7 @@ namespace GameServer
                     user.Economy.Cash += result.Winnings;
                     var transaction = new TransactionVirtual { Id = Guid.NewGuid(), TransactionType = TransactionTypeVirtual.MATCHWINNINGS };
                     user.Economy.LatestTransaction = transaction;
-                    if (!store.Transactions.ContainsKey(user.Id))
-                    {
-                        store.Transactions[user.Id] = new List<TransactionVirtual>();
-                    }
+                    store.Transactions.TryAdd(user.Id, new List<TransactionVirtual>());
                     store.Transactions[user.Id].Add(transaction);
                     c.Push(user.Id, "UpdateEconomy", user.Id.ToString());
                 }

@@ -47,17 +47,7 @@ namespace GameServer
                 if (RequestOf(c.Store, me.Id, receiver.Id) == null)
                 {
                     c.Store.FriendRequests.Add(new[] { me.Id, receiver.Id });
-                    c.Store.NotificationsOf(receiver.Id).Add(new NotificationItem
-                    {
-                        Id = Guid.NewGuid(),
-                        Type = NotificationItem.NotificationItemType.FriendRequest,
-                        SenderId = me.Id,
-                        Header = c.Store.Text(receiver, "NOTIFICATION_FRIEND_REQUEST_HEADER"),
-                        Message = string.Format(c.Store.Text(receiver, "NOTIFICATION_FRIEND_REQUEST_MESSAGE"), me.FullName),
-                        DataString = me.Id.ToString(),
-                        TimeOfCreation = DateTime.UtcNow,
-                        ProfileImageUrl = me.ImageUrl
-                    });
+                    c.Store.Notify(receiver, me, NotificationItem.NotificationItemType.FriendRequest, "NOTIFICATION_FRIEND_REQUEST", me.Id.ToString(), me.FullName);
                     c.Push(receiver.Id, "FriendRequestRecieved", FriendOf(c.Store, me.Id, FriendState.INCOMING));
                 }
                 return true;
@@ -86,17 +76,7 @@ namespace GameServer
                 challenge.ExpirationDate = challenge.ChallengeDate.AddDays(CHALLENGE_DAYS);
                 challenge.CompletionDate = default(DateTime);
                 c.Store.MiniGameChallenges.Add(challenge);
-                c.Store.NotificationsOf(receiver.Id).Add(new NotificationItem
-                {
-                    Id = Guid.NewGuid(),
-                    Type = NotificationItem.NotificationItemType.MiniGameChallenge,
-                    SenderId = me.Id,
-                    Header = c.Store.Text(receiver, "NOTIFICATION_MINIGAME_CHALLENGE_HEADER"),
-                    Message = string.Format(c.Store.Text(receiver, "NOTIFICATION_MINIGAME_CHALLENGE_MESSAGE"), me.FullName, challenge.ChallengerScore),
-                    DataString = game.Id.ToString(),
-                    TimeOfCreation = challenge.ChallengeDate,
-                    ProfileImageUrl = me.ImageUrl
-                });
+                c.Store.Notify(receiver, me, NotificationItem.NotificationItemType.MiniGameChallenge, "NOTIFICATION_MINIGAME_CHALLENGE", game.Id.ToString(), me.FullName, challenge.ChallengerScore);
                 return true;
             };
             // The challenged user's score settles the challenge.

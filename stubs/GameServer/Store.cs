@@ -78,8 +78,6 @@ namespace GameServer
         /// Install id to its guest user.
         /// </summary>
         public Dictionary<Guid, Guid> Installs = new Dictionary<Guid, Guid>();
-        public Dictionary<string, Guid> FacebookLogins = new Dictionary<string, Guid>();
-        public Dictionary<Guid, string> PasswordHashes = new Dictionary<Guid, string>();
         /// <summary>
         /// Friend requests waiting for an answer: sender, receiver.
         /// </summary>
@@ -95,13 +93,8 @@ namespace GameServer
         /// Push devices by install id.
         /// </summary>
         public Dictionary<Guid, Device> Devices = new Dictionary<Guid, Device>();
-        public Dictionary<string, byte[]> Images = new Dictionary<string, byte[]>();
         public Dictionary<Guid, int> Connections = new Dictionary<Guid, int>();
         public Dictionary<Guid, DateTime> LastSeen = new Dictionary<Guid, DateTime>();
-        /// <summary>
-        /// Language keys the game reported missing: "languageId key where".
-        /// </summary>
-        public List<string> MissingStrings = new List<string>();
         public Dictionary<string, VersionObject> Versions = new Dictionary<string, VersionObject>();
 
         readonly Dictionary<object, DateTime> _changedOn = new Dictionary<object, DateTime>();
@@ -218,11 +211,28 @@ namespace GameServer
 
         public List<NotificationItem> NotificationsOf(Guid userId)
         {
-            if (!Notifications.ContainsKey(userId))
-            {
-                Notifications[userId] = new List<NotificationItem>();
-            }
+            Notifications.TryAdd(userId, new List<NotificationItem>());
             return Notifications[userId];
+        }
+
+        /// <summary>
+        /// A notification item from the sender in the receiver's list: its header and message are
+        /// the texts of key_HEADER and key_MESSAGE in the receiver's language, the message filled
+        /// with the values.
+        /// </summary>
+        public void Notify(User receiver, User sender, NotificationItem.NotificationItemType type, string key, string dataString, params object[] values)
+        {
+            NotificationsOf(receiver.Id).Add(new NotificationItem
+            {
+                Id = Guid.NewGuid(),
+                Type = type,
+                SenderId = sender.Id,
+                Header = Text(receiver, key + "_HEADER"),
+                Message = string.Format(Text(receiver, key + "_MESSAGE"), values),
+                DataString = dataString,
+                TimeOfCreation = DateTime.UtcNow,
+                ProfileImageUrl = sender.ImageUrl
+            });
         }
 
         /// <summary>

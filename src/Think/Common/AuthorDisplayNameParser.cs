@@ -11,7 +11,7 @@ namespace Think.Common
         /// </summary>
         public static string Parse(string fullName)
         {
-            var parts = (fullName ?? string.Empty).Trim().Split(new[] { ' ' }, 2);
+            var parts = fullName.Split(new[] { ' ' }, 2);
             return UserHelper.GetDisplayName(parts[0], parts.Length > 1 ? parts[1] : string.Empty);
         }
     }

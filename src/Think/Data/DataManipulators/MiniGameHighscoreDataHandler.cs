@@ -92,8 +92,7 @@ namespace Think.Data.DataManipulators
                         SetDataUpdated();
                     }
 
-                    if (onCompleted != null)
-                        onCompleted();
+                    onCompleted();
                 });
             });
         }
