@@ -104,6 +104,14 @@ public static class Scene
     /// a card overlay's card, which the card sets when it takes the overlay.</summary>
     static readonly string[] Empty = { "LoadingView.SplashOverlay", "UniqueCardOverlay.User" };
 
+    /// <summary>List entries that stand inside another field of their object (the same index of it
+    /// when that is a list too), so hiding that object hides them.</summary>
+    static readonly Dictionary<string, string> Nested = new Dictionary<string, string>
+    {
+        { "StandardQuestionButtons.ButtonBackgrounds", "ButtonObjects" }, { "StandardQuestionButtons.ButtonTexts", "ButtonObjects" },
+        { "NotificationItemUI.ActionButtons", "ActionContent" }, { "NotificationItemUI.ActionTexts", "ActionContent" },
+    };
+
     static Type[] T(params Type[] types) { return types; }
     static Type[][] Times(int n, params Type[] types) { return Enumerable.Repeat(types, n).ToArray(); }
 
@@ -259,6 +267,18 @@ public static class Scene
             else if (type == typeof(AnimationCurve) && value == null)
             {
                 f.SetValue(target, AnimationCurve.Linear(0f, 0f, 1f, 1f));
+            }
+        }
+        foreach (var f in SerializedFields(target.GetType()))
+        {
+            string parentName;
+            if (!Nested.TryGetValue(f.DeclaringType.Name + "." + f.Name, out parentName)) continue;
+            var parent = target.GetType().GetField(parentName).GetValue(target);
+            var items = ((IEnumerable)f.GetValue(target)).Cast<Component>().ToList();
+            for (var i = 0; i < items.Count; i++)
+            {
+                var p = parent is IList ? ((IList)parent)[i] : parent;
+                items[i].transform.SetParent(p is GameObject ? ((GameObject)p).transform : ((Component)p).transform, false);
             }
         }
     }
