@@ -55,7 +55,7 @@ public class Host
             var waitUntil = DateTime.UtcNow.AddSeconds(5);
             while (Volatile.Read(ref _requestsInFlight) > 0 && DateTime.UtcNow < waitUntil) Thread.Sleep(1);
             Engine.Step();
-            if (SleepMs > 0) Thread.Sleep(SleepMs);
+            Thread.Sleep(SleepMs);
         }
     }
 

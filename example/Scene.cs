@@ -71,7 +71,7 @@ public static class Scene
 
     static readonly Dictionary<string, Type[]> Extra = new Dictionary<string, Type[]>
     {
-        { "MatchesPlayedPageElement.ResultBackground", T(typeof(UIObjectSettings), typeof(Image)) },
+        { "MatchesPlayedPageElement.ResultBackground", T(typeof(Image)) },
         { "MatchesPlayedPage._elementPrefab", T(typeof(MatchesPlayedPageElement)) },
         { "AnswerSameTimeHandler.BoxSubHeaderLeft", T(typeof(UIObjectSettings)) },
         { "AnswerSameTimeHandler.BoxSubHeaderRight", T(typeof(UIObjectSettings)) },
@@ -90,9 +90,6 @@ public static class Scene
         { "ScrollRect.content", T(typeof(VerticalLayoutGroup), typeof(ContentSizeFitter)) },
         { "MatchView.HeaderContent", T(typeof(CanvasGroup)) },
         { "MatchTimerBarUI.ClockColorForeground", T(typeof(UIObjectSettings)) },
-        { "LifelineButtonUI.iconSettings", T(typeof(UIObjectSettings)) },
-        { "LifelineButtonUI.textSettings", T(typeof(UIObjectSettings)) },
-        { "LifelineButtonUI.replicaSettings", T(typeof(UIObjectSettings)) },
         { "DivisionWheel.SeasonRelegation", T(typeof(UIObjectSettings)) },
         { "DivisionWheel.SeasonPromotion", T(typeof(UIObjectSettings)) },
         { "DivisionWheel.SeasonWin", T(typeof(UIObjectSettings)) },

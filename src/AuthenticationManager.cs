@@ -23,7 +23,6 @@ public class AuthenticationManager : Singleton<AuthenticationManager>
     public class TokenInfo
     {
         public string Token;
-        public Guid UserId;
         public List<AuthRoles> Roles;
         public string FacebookToken;
     }
@@ -73,7 +72,7 @@ public class AuthenticationManager : Singleton<AuthenticationManager>
 
     public bool HasRole(AuthRoles role)
     {
-        return AuthToken != null && AuthToken.Roles != null && AuthToken.Roles.Contains(role);
+        return AuthToken != null && AuthToken.Roles.Contains(role);
     }
 
     public void InitiateLogout()

@@ -27,7 +27,7 @@ public class ColorManager : Singleton<ColorManager>
         { ThinkColorType.AwayTeamColor, "#AD5151" }
     };
 
-    public Color MarineDark { get { return ParseHex("#0B2A3F"); } }
+    public Color MarineDark { get { return GetColor(ThinkColorType.Background); } }
     public Color MarineLight { get { return ParseHex("#12364F"); } }
 
     public static Color ParseHex(string hex)

@@ -46,7 +46,7 @@ public class LifelineHelper
     public static bool IsLifelineUsable(Guid userId, Guid opponentId, LifelineState state, bool userHasAnswered, bool opponentHasAnswered)
     {
         Move move = MatchManager.Instance.MoveToBeSubmitted;
-        if (state == null || state.UserId != userId || state.IsUsed || move == null || userHasAnswered)
+        if (state.UserId != userId || state.IsUsed || move == null || userHasAnswered)
         {
             return false;
         }

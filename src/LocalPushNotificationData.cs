@@ -4,7 +4,4 @@
 /// </summary>
 public class LocalPushNotificationData
 {
-    public LocalPushNotificationData()
-    {
-    }
 }

@@ -35,10 +35,4 @@ public class MiniGameCardData : CardData
     {
         PageController.Instance.ShowMiniGameEntryPage(_game.Id, false);
     }
-
-    public override void OnTap()
-    {
-        if (!CanExpand)
-            PageController.Instance.ShowMiniGameEntryPage(_game.Id, false);
-    }
 }

@@ -23,14 +23,4 @@ public class MiniGameSimpleHeader : MonoBehaviour, IMiniGameUIComponent, IMiniGa
     public void ResetAll()
     {
     }
-
-    public void Hide()
-    {
-        gameObject.SetActive(false);
-    }
-
-    public void Show()
-    {
-        gameObject.SetActive(true);
-    }
 }

@@ -29,14 +29,4 @@ public class MiniGameStandardBackground : MonoBehaviour, IMiniGameUIComponent, I
     {
         Background.texture = null;
     }
-
-    public void Hide()
-    {
-        gameObject.SetActive(false);
-    }
-
-    public void Show()
-    {
-        gameObject.SetActive(true);
-    }
 }

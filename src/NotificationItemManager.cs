@@ -103,11 +103,7 @@ public class NotificationItemManager : Singleton<NotificationItemManager>
     /// </summary>
     public void UpdateNotificationItem(NotificationItem item)
     {
-        int index = NotificationItems.FindIndex(x => x.Id == item.Id);
-        if (index >= 0)
-            NotificationItems[index] = item;
-        else
-            NotificationItems.Add(item);
+        NotificationItems[NotificationItems.FindIndex(x => x.Id == item.Id)] = item;
         StorageManager.Save(ITEMS_KEY, NotificationItems);
     }
 

@@ -41,7 +41,7 @@ public class RuleManager : Singleton<RuleManager>
     /// </summary>
     public float GetMaxDelayForQuestion(Question question)
     {
-        int length = question != null && question.Text != null ? question.Text.Length : 0;
+        int length = question != null ? question.Text.Length : 0;
         return Mathf.Min(ReadDelayBase + length * ReadDelayPerCharacter, ReadDelayMax) * 1000f;
     }
 }

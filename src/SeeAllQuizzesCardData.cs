@@ -10,8 +10,9 @@ public class SeeAllQuizzesCardData : CardData
 
     public SeeAllQuizzesCardData(List<CardData> quizzes)
     {
-        // The group's tag is the one every quiz in it carries.
-        _tag = quizzes[0].Tags.First(t => quizzes.All(q => q.Tags.Contains(t)));
+        // The group's tag is the one that every quiz in it carries and no other online quiz does,
+        // as the quiz list groups all the online quizzes with its tag.
+        _tag = quizzes[0].Tags.First(t => quizzes.All(q => q.Tags.Contains(t)) && CategoryManager.Instance.OnlineQuizzesList.Count(c => c.GetSearchTags().Contains(t)) == quizzes.Count);
 
         HeaderCenter = LanguageManager.Instance.GetString("CARD_SEE_ALL_QUIZZES").Replace("{0}", quizzes.Count.ToString()).ToUpper();
         HeaderCenterColor = "#5caade";

@@ -17,7 +17,6 @@ public class ShareManager : Singleton<ShareManager>
         if (picture != null)
         {
             imagePath = Path.Combine(Application.temporaryCachePath, "minigame_share_" + miniGameId.ToString("N") + ".png");
-            Directory.CreateDirectory(Application.temporaryCachePath);
             File.WriteAllBytes(imagePath, picture.EncodeToPNG());
         }
         EtceteraAndroid.shareWithNativeShareIntent(text, title, "Share", imagePath);

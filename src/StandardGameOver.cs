@@ -26,11 +26,6 @@ public class StandardGameOver : MonoBehaviour, IMiniGameUIComponent, IMiniGameGa
         GameOver.Reset();
     }
 
-    public void Hide()
-    {
-        gameObject.SetActive(false);
-    }
-
     public void Show()
     {
         gameObject.SetActive(true);

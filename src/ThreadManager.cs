@@ -39,7 +39,7 @@ public class ThreadManager : Singleton<ThreadManager>
                     RunOnMainThread(() => onErrorOnMainThread(t.Exception.InnerException));
                 }
             }
-            else if (doneOnMainThread != null)
+            else
             {
                 RunOnMainThread(doneOnMainThread);
             }

@@ -19,7 +19,7 @@ namespace GameServer
         /// <summary>
         /// The attributes users/UpdateUser lets a user set on itself.
         /// </summary>
-        static readonly string[] Settable = { "FirstName", "LastName", "CountryId", "LanguageId", "FavoriteClub", "QuestionLanguages", "ShirtHome", "ShortsHome", "ShirtAway", "ShortsAway", "ImageUrl" };
+        static readonly string[] Settable = { "LanguageId" };
 
         public static void Add(Dictionary<string, Func<Call, object>> routes)
         {
@@ -83,8 +83,7 @@ namespace GameServer
 
         static AuthenticationManager.TokenInfo SignIn(Store store, User user)
         {
-            List<AuthRoles> roles;
-            return new AuthenticationManager.TokenInfo { Token = store.NewToken(user), UserId = user.Id, Roles = store.Roles.TryGetValue(user.Id, out roles) ? roles : new List<AuthRoles>() };
+            return new AuthenticationManager.TokenInfo { Token = store.NewToken(user), Roles = new List<AuthRoles>() };
         }
 
         static bool EmailIsFree(Store store, string email)

@@ -102,11 +102,6 @@ namespace GameServer
                 var game = c.Store.MiniGames.Find(x => x.Id == c.Get<Guid>("miniGameId"));
                 return game == null ? null : ForClient(game, c.Get<Guid>("languageId"));
             };
-            routes["minigames/GetListOfMiniGames"] = c =>
-            {
-                var ids = c.Get<List<Guid>>("miniGameIds");
-                return c.Store.MiniGames.Where(x => ids.Contains(x.Id)).Select(x => ForClient(x, c.Get<Guid>("languageId"))).ToList();
-            };
             routes["minigames/GetQuestionsForMinigame"] = c =>
             {
                 var game = c.Store.MiniGames.Find(x => x.Id == c.Get<Guid>("miniGameId"));

@@ -33,25 +33,23 @@ namespace GameServer
         public static Store Store { get; private set; }
 
         /// <summary>
-        /// Binds exactly to the url and seeds the store from the data file (default: data.json
-        /// beside this assembly). Disposing the result stops the server.
+        /// Binds exactly to the url and seeds the store from data.json beside this assembly.
+        /// Disposing the result stops the server.
         /// </summary>
-        public static IDisposable Start(string url, string dataFile = null)
+        public static IDisposable Start(string url)
         {
-            var store = new Store(dataFile ?? Path.Combine(Path.GetDirectoryName(typeof(GameServerHost).Assembly.Location), "data.json"));
+            var store = new Store(Path.Combine(Path.GetDirectoryName(typeof(GameServerHost).Assembly.Location), "data.json"));
 
             // No settings files, environment settings or logging: only what the stand-in uses.
             var builder = WebApplication.CreateEmptyBuilder(new WebApplicationOptions());
             builder.WebHost.UseKestrelCore().UseUrls(url);
             builder.Services.AddSingleton<IHostLifetime, HostedLifetime>();
-            builder.Services.AddRouting();
             builder.Services.AddSingleton(store);
             builder.Services.AddSingleton<IUserIdProvider, TokenUserIdProvider>();
             builder.Services.AddSignalR();
             var app = builder.Build();
             store.Hub = app.Services.GetRequiredService<IHubContext<GameHub>>();
 
-            app.UseWebSockets();
             // The hub takes signed-in users only.
             app.Use(async (context, next) =>
             {
@@ -63,7 +61,7 @@ namespace GameServer
                 await next();
             });
             app.MapHub<GameHub>("/GameHub");
-            app.MapPost("/{controller}/{action}/{id?}", context => Handle(store, context));
+            app.MapPost("/{controller}/{action}", context => Handle(store, context));
 
             app.StartAsync().GetAwaiter().GetResult();
             Store = store;
@@ -102,7 +100,7 @@ namespace GameServer
                     {
                         store.LastSeen[user.Id] = DateTime.UtcNow;
                     }
-                    call = new Call(store, user, body, (string)values["id"], context.Connection.RemoteIpAddress.ToString());
+                    call = new Call(store, user, body, context.Connection.RemoteIpAddress.ToString());
                     result = route(call);
                 }
             }
@@ -191,22 +189,17 @@ namespace GameServer
 
         public readonly Store Store;
         /// <summary>
-        /// The last path segment, for routes that take an id in the path.
-        /// </summary>
-        public readonly string Id;
-        /// <summary>
         /// The caller's IP address.
         /// </summary>
         public readonly string Address;
         public readonly List<Push> Pushes = new List<Push>();
 
-        public Call(Store store, User user, string body, string id, string address)
+        public Call(Store store, User user, string body, string address)
         {
             Store = store;
             Address = address;
             _user = user;
             _values = string.IsNullOrEmpty(body) ? new JObject() : JsonConvert.DeserializeObject<JObject>(body, Store.Json);
-            Id = id;
         }
 
         /// <summary>

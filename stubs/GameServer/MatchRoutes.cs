@@ -126,10 +126,6 @@ namespace GameServer
                     return false;
                 }
                 var match = c.Store.NewMatch(request.CategoryId, request.LanguageId, c.Me, c.Store.UserById(request.OpponentId.Value), request.IsRanked);
-                if (match == null)
-                {
-                    return false;
-                }
                 request.MatchId = match.Id;
                 c.Push(match.HomeId, "ChallengeMatchCreated", match.Id);
                 c.Push(match.AwayId, "ChallengeMatchCreated", match.Id);

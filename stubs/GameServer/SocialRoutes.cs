@@ -93,13 +93,8 @@ namespace GameServer
                 return true;
             };
 
-            // This and last week's rankings, of every mini game or of the one in the path.
-            routes["minigamehighscores/GetHighscores"] = c =>
-            {
-                Guid gameId;
-                Guid? only = Guid.TryParse(c.Id, out gameId) ? gameId : (Guid?)null;
-                return WeekRanking(c.Store, only, 0).Concat(WeekRanking(c.Store, only, 1)).ToList();
-            };
+            // This and last week's rankings of every mini game.
+            routes["minigamehighscores/GetHighscores"] = c => WeekRanking(c.Store, null, 0).Concat(WeekRanking(c.Store, null, 1)).ToList();
             routes["minigamehighscores/GetHighscoresFromWeek"] = c => WeekRanking(c.Store, c.Get<Guid>("miniGameId"), c.Get<int>("week"));
             // Keeps the score; true when it beats the user's best of this week.
             routes["minigamehighscores/SetHighscore"] = c =>
@@ -183,7 +178,7 @@ namespace GameServer
         static MiniGameHighscore Named(Store store, MiniGameHighscore score, int rank)
         {
             var user = store.UserById(score.UserId);
-            return new MiniGameHighscore { MiniGameId = score.MiniGameId, UserId = user.Id, Score = score.Score, MadeOn = score.MadeOn, Rank = rank, FullName = user.FullName, UserName = user.TeamName, IsVerified = user.Verified, ImageUrl = user.ImageUrl };
+            return new MiniGameHighscore { MiniGameId = score.MiniGameId, UserId = user.Id, Score = score.Score, MadeOn = score.MadeOn, Rank = rank, FullName = user.FullName, IsVerified = user.Verified, ImageUrl = user.ImageUrl };
         }
     }
 }

@@ -57,7 +57,6 @@ namespace GameServer
         /// Sign-in tokens and their users (the seeded users have fixed ones).
         /// </summary>
         public Dictionary<string, Guid> Tokens;
-        public Dictionary<Guid, List<AuthRoles>> Roles = new Dictionary<Guid, List<AuthRoles>>();
         /// <summary>
         /// Pairs of friends.
         /// </summary>
@@ -71,7 +70,6 @@ namespace GameServer
         public List<HighscoreSeed> Highscores = new List<HighscoreSeed>();
 
         // Made while the server runs.
-        [JsonIgnore]
         public IHubContext<GameHub> Hub;
         public List<MiniGameHighscore> Scores;
         /// <summary>

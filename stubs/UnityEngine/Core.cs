@@ -19,14 +19,10 @@ namespace UnityEngine
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
-    public abstract class CustomYieldInstruction : IEnumerator
+    public abstract class CustomYieldInstruction
     {
         public abstract bool keepWaiting { get; }
-        public object Current { get { return null; } }
-        public bool MoveNext() { return keepWaiting; }
-        public void Reset() { }
     }
 
     public sealed class WaitWhile : CustomYieldInstruction
@@ -36,10 +32,7 @@ namespace UnityEngine
         public override bool keepWaiting { get { return _predicate(); } }
     }
 
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone { get; internal set; }
-    }
+    public class AsyncOperation : YieldInstruction { }
 
     /// <summary>A running coroutine: a stack of enumerators and what the top one waits for.</summary>
     public sealed class Coroutine : YieldInstruction
@@ -62,7 +55,7 @@ namespace UnityEngine
         {
             if (_waitingOn is WaitForEndOfFrame) return endOfFrame;
             if (endOfFrame) return false;
-            if (_waitingOn == null || _waitingOn is WaitForFixedUpdate) return true;
+            if (_waitingOn == null) return true;
             if (_waitingOn is WaitForSeconds) return Time.time >= _resumeAt;
             var co = _waitingOn as Coroutine;
             if (co != null) return co.Done;
@@ -70,8 +63,6 @@ namespace UnityEngine
             if (custom != null) return !custom.keepWaiting;
             var www = _waitingOn as WWW;
             if (www != null) return www.isDone;
-            var op = _waitingOn as AsyncOperation;
-            if (op != null) return op.isDone;
             return true;
         }
 
@@ -99,7 +90,7 @@ namespace UnityEngine
                 }
                 var current = top.Current;
                 var nested = current as IEnumerator;
-                if (nested != null && !(current is CustomYieldInstruction))
+                if (nested != null)
                 {
                     _stack.Push(nested);
                     continue;
@@ -163,13 +154,12 @@ namespace UnityEngine
     {
         public static bool isPlaying { get; internal set; }
         public static string persistentDataPath { get; internal set; } = Path.Combine(Path.GetTempPath(), "unity-stand-in");
-        public static string temporaryCachePath { get { return Path.Combine(persistentDataPath, "cache"); } }
+        public static string temporaryCachePath { get { return Directory.CreateDirectory(Path.Combine(persistentDataPath, "cache")).FullName; } }
         public static string version { get; set; } = "1.0.0";
         /// <summary>The device's language; a host sets it, English by default.</summary>
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
-        /// <summary>Links the game opens; a host reads them, as the device's browser would.</summary>
-        public static readonly List<string> OpenedUrls = new List<string>();
-        public static void OpenURL(string url) { OpenedUrls.Add(url); }
+        /// <summary>No browser: the link is logged, as the device would open it.</summary>
+        public static void OpenURL(string url) { Debug.Log("Opened link: " + url); }
     }
 
     public static class SystemInfo
@@ -236,7 +226,8 @@ namespace UnityEngine
     }
 
     /// <summary>Reads the game's shipped resources from a folder a host names (src/Resources):
-    /// any file whose name without extension is the path asked for.</summary>
+    /// any file whose name without extension is the path asked for, as a TextAsset (the only
+    /// kind the game loads).</summary>
     public static class Resources
     {
         public static string Root;
@@ -248,12 +239,9 @@ namespace UnityEngine
             if (!Directory.Exists(dir)) return null;
             var file = Directory.GetFiles(dir).FirstOrDefault(f => Path.GetFileNameWithoutExtension(f) == Path.GetFileName(path));
             if (file == null) return null;
-            var bytes = File.ReadAllBytes(file);
-            if (systemTypeInstance == typeof(Texture2D)) { var t = new Texture2D(2, 2); t.LoadImage(bytes); return t; }
-            if (systemTypeInstance == typeof(Sprite)) return Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), Vector2.zero);
-            return new TextAsset(bytes) { name = Path.GetFileName(path) };
+            return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
         }
-        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
+        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
     }
 
     public class ScriptableObject : Object
@@ -288,18 +276,16 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect };
+            return new Sprite { rect = rect };
         }
     }
 
     public class Material : Object
     {
         public Color color { get; set; } = Color.white;
-        public Material(Material source) { }
     }
 
     public class Font : Object

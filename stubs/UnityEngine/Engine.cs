@@ -69,12 +69,12 @@ namespace UnityEngine
                 if (mb.isActiveAndEnabled && !mb._started)
                 {
                     mb._started = true;
-                    Invoke(mb, "Start", null);
+                    Invoke(mb, "Start");
                 }
             }
-            foreach (var mb in behaviours) if (mb._started && mb.isActiveAndEnabled) Invoke(mb, "Update", null);
+            foreach (var mb in behaviours) if (mb._started && mb.isActiveAndEnabled) Invoke(mb, "Update");
             StepCoroutines(behaviours, false);
-            foreach (var mb in behaviours) if (mb._started && mb.isActiveAndEnabled) Invoke(mb, "LateUpdate", null);
+            foreach (var mb in behaviours) if (mb._started && mb.isActiveAndEnabled) Invoke(mb, "LateUpdate");
             StepCoroutines(behaviours, true);
             ProcessDestroys();
         }
@@ -102,10 +102,10 @@ namespace UnityEngine
             protected override IEnumerable<System.Threading.Tasks.Task> GetScheduledTasks() { return _queue.ToArray(); }
         }
 
-        /// <summary>Unity's OnApplicationPause / OnApplicationQuit to every live behaviour.</summary>
-        public static void SendToAll(string message, object arg = null)
+        /// <summary>A parameterless Unity message (OnApplicationQuit) to every live behaviour.</summary>
+        public static void SendToAll(string message)
         {
-            foreach (var mb in LiveComponents().OfType<MonoBehaviour>().ToList()) Invoke(mb, message, arg);
+            foreach (var mb in LiveComponents().OfType<MonoBehaviour>().ToList()) Invoke(mb, message);
         }
 
         static void StepCoroutines(List<MonoBehaviour> behaviours, bool endOfFrame)
@@ -150,7 +150,7 @@ namespace UnityEngine
                 for (var t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
                 {
                     found = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                        .FirstOrDefault(m => m.Name == name && m.GetParameters().Length <= 1);
+                        .FirstOrDefault(m => m.Name == name && m.GetParameters().Length == 0);
                     if (found != null) break;
                 }
                 byName[name] = found;
@@ -158,13 +158,13 @@ namespace UnityEngine
             }
         }
 
-        internal static void Invoke(Component c, string name, object arg)
+        internal static void Invoke(Component c, string name)
         {
             var m = FindMethod(c.GetType(), name);
             if (m == null) return;
             try
             {
-                var result = m.Invoke(c, m.GetParameters().Length == 0 ? null : new[] { arg });
+                var result = m.Invoke(c, null);
                 var routine = result as IEnumerator;
                 if (routine != null) ((MonoBehaviour)c).StartCoroutine(routine);
             }
@@ -196,10 +196,10 @@ namespace UnityEngine
                 if (goActive && !mb._awoken)
                 {
                     mb._awoken = true;
-                    Invoke(mb, "Awake", null);
+                    Invoke(mb, "Awake");
                 }
-                if (mb.isActiveAndEnabled && !s.Enabled) Invoke(mb, "OnEnable", null);
-                else if (!mb.isActiveAndEnabled && s.Enabled) Invoke(mb, "OnDisable", null);
+                if (mb.isActiveAndEnabled && !s.Enabled) Invoke(mb, "OnEnable");
+                else if (!mb.isActiveAndEnabled && s.Enabled) Invoke(mb, "OnDisable");
                 if (!goActive && s.GameObjectActive) mb.StopAllCoroutines();
             }
         }
@@ -209,8 +209,8 @@ namespace UnityEngine
             var mb = c as MonoBehaviour;
             if (mb == null || !c.gameObject.activeInHierarchy) return;
             mb._awoken = true;
-            Invoke(mb, "Awake", null);
-            if (mb.isActiveAndEnabled) Invoke(mb, "OnEnable", null);
+            Invoke(mb, "Awake");
+            if (mb.isActiveAndEnabled) Invoke(mb, "OnEnable");
         }
 
         internal static void EnabledChanged(Behaviour b, bool wasActive)
@@ -219,10 +219,10 @@ namespace UnityEngine
             if (mb == null || mb._destroyed) return;
             if (mb.isActiveAndEnabled && !wasActive)
             {
-                if (!mb._awoken) { mb._awoken = true; Invoke(mb, "Awake", null); }
-                Invoke(mb, "OnEnable", null);
+                if (!mb._awoken) { mb._awoken = true; Invoke(mb, "Awake"); }
+                Invoke(mb, "OnEnable");
             }
-            else if (!mb.isActiveAndEnabled && wasActive) Invoke(mb, "OnDisable", null);
+            else if (!mb.isActiveAndEnabled && wasActive) Invoke(mb, "OnDisable");
         }
 
         // ---- destruction ----
@@ -270,9 +270,9 @@ namespace UnityEngine
             var mb = c as MonoBehaviour;
             if (mb != null)
             {
-                if (mb.isActiveAndEnabled) Invoke(mb, "OnDisable", null);
+                if (mb.isActiveAndEnabled) Invoke(mb, "OnDisable");
                 mb.StopAllCoroutines();
-                if (mb._awoken) Invoke(mb, "OnDestroy", null);
+                if (mb._awoken) Invoke(mb, "OnDestroy");
             }
             c._destroyed = true;
         }
@@ -303,8 +303,6 @@ namespace UnityEngine
         {
             var copy = new GameObject(source.name);
             copy._isAsset = true;
-            copy.tag = source.tag;
-            copy.layer = source.layer;
             map[source] = copy;
             map[source.transform] = copy.transform;
             foreach (var c in source._components.Skip(1).Where(c => !c._destroyed)) map[c] = copy.AddComponent(c.GetType());
@@ -318,7 +316,7 @@ namespace UnityEngine
             return copy;
         }
 
-        static readonly HashSet<string> _engineFields = new HashSet<string> { "_gameObject", "_parent", "_children", "_coroutines", "_awoken", "_started", "_destroyed" };
+        static readonly HashSet<string> _engineFields = new HashSet<string> { "_gameObject", "_parent", "_awoken", "_started" };
 
         static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
         {

@@ -188,10 +188,9 @@ namespace UnityEngine
 
     public static class Random
     {
-        static readonly System.Random _random = new System.Random();
-        public static float value { get { lock (_random) return (float)_random.NextDouble(); } }
+        public static float value { get { return (float)System.Random.Shared.NextDouble(); } }
         public static float Range(float min, float max) { return min + (max - min) * value; }
-        public static int Range(int min, int max) { lock (_random) return max <= min ? min : _random.Next(min, max); }
+        public static int Range(int min, int max) { return max <= min ? min : System.Random.Shared.Next(min, max); }
     }
 
     [Serializable]
@@ -201,29 +200,28 @@ namespace UnityEngine
         public Keyframe(float time, float value) { this.time = time; this.value = value; }
     }
 
-    /// <summary>Evaluated piecewise-linearly between its keys; a curve with no keys is the line y = t.</summary>
+    /// <summary>Built by Linear only; evaluated piecewise-linearly between its keys.</summary>
     [Serializable]
     public class AnimationCurve
     {
-        public Keyframe[] keys = new Keyframe[0];
-        public AnimationCurve(params Keyframe[] keys) { this.keys = keys ?? new Keyframe[0]; }
+        readonly Keyframe[] _keys;
+        AnimationCurve(params Keyframe[] keys) { _keys = keys; }
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
         {
             return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
         }
         public float Evaluate(float time)
         {
-            if (keys.Length == 0) return time;
-            if (time <= keys[0].time) return keys[0].value;
-            for (var i = 1; i < keys.Length; i++)
+            if (time <= _keys[0].time) return _keys[0].value;
+            for (var i = 1; i < _keys.Length; i++)
             {
-                if (time <= keys[i].time)
+                if (time <= _keys[i].time)
                 {
-                    var a = keys[i - 1]; var b = keys[i];
+                    var a = _keys[i - 1]; var b = _keys[i];
                     return Mathf.Lerp(a.value, b.value, Mathf.InverseLerp(a.time, b.time, time));
                 }
             }
-            return keys[keys.Length - 1].value;
+            return _keys[_keys.Length - 1].value;
         }
     }
 }

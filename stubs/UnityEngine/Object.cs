@@ -53,16 +53,11 @@ namespace UnityEngine
         // A prefab asset: not in the scene, so none of its components live until it is instantiated.
         internal bool _isAsset;
 
-        public string tag = "Untagged";
-        public int layer;
-
-        public GameObject(string name) : this(name, null) { }
-        public GameObject(string name, params Type[] components)
+        public GameObject(string name)
         {
             this.name = name;
             Engine.Register(this);
             AddComponent(typeof(RectTransform));
-            if (components != null) foreach (var c in components) AddComponent(c);
         }
 
         public Transform transform { get { return (Transform)_components[0]; } }
@@ -175,7 +170,7 @@ namespace UnityEngine
         public void StopAllCoroutines() { foreach (var c in _coroutines.ToList()) c.Stop(); }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform _parent;
         internal readonly List<Transform> _children = new List<Transform>();
@@ -234,7 +229,6 @@ namespace UnityEngine
             }
             return t;
         }
-        public IEnumerator GetEnumerator() { return _children.ToList().GetEnumerator(); }
 
         public Vector3 InverseTransformPoint(Vector3 p)
         {

@@ -53,7 +53,6 @@ namespace UnityEngine.EventSystems
     public class PointerEventData : BaseEventData
     {
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-        public Vector2 delta { get; set; }
         public bool dragging { get; set; }
     }
 
@@ -66,7 +65,6 @@ namespace UnityEngine.EventSystems
     public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
-    public interface IScrollHandler : IEventSystemHandler { void OnScroll(PointerEventData eventData); }
 
     public static class ExecuteEvents
     {
@@ -139,7 +137,6 @@ namespace UnityEngine.UI
 
     public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler
     {
-        public bool interactable { get; set; } = true;
         public virtual void OnPointerDown(PointerEventData eventData) { }
         public virtual void OnPointerUp(PointerEventData eventData) { }
     }
@@ -150,20 +147,13 @@ namespace UnityEngine.UI
         public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (isActiveAndEnabled && interactable) onClick.Invoke();
+            if (isActiveAndEnabled) onClick.Invoke();
         }
     }
 
     public class Toggle : Selectable
     {
-        [Serializable] public class ToggleEvent : UnityEvent<bool> { }
-        public ToggleEvent onValueChanged = new ToggleEvent();
-        bool _isOn;
-        public bool isOn
-        {
-            get { return _isOn; }
-            set { if (_isOn == value) return; _isOn = value; onValueChanged.Invoke(value); }
-        }
+        public bool isOn { get; set; }
     }
 
     public class InputField : Selectable
@@ -174,37 +164,18 @@ namespace UnityEngine.UI
         public string text
         {
             get { return _text; }
-            set { value = value ?? ""; if (_text == value) return; _text = value; if (textComponent != null) textComponent.text = value; onValueChanged.Invoke(value); }
+            set { value = value ?? ""; if (_text == value) return; _text = value; onValueChanged.Invoke(value); }
         }
-        public Text textComponent { get; set; }
     }
 
-    public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler, IScrollHandler
+    public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
-        [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
         public RectTransform content;
-        public bool horizontal = true;
-        public bool vertical = true;
-        public ScrollRectEvent onValueChanged = new ScrollRectEvent();
         public Vector2 velocity { get; set; }
-        Vector2 _normalizedPosition = Vector2.one;
-        public Vector2 normalizedPosition
-        {
-            get { return _normalizedPosition; }
-            set { _normalizedPosition = value; onValueChanged.Invoke(value); }
-        }
-        public float verticalNormalizedPosition { get { return normalizedPosition.y; } set { normalizedPosition = new Vector2(normalizedPosition.x, value); } }
+        public float verticalNormalizedPosition { get; set; } = 1f;
         public virtual void OnBeginDrag(PointerEventData eventData) { }
-        public virtual void OnDrag(PointerEventData eventData)
-        {
-            if (content != null) content.anchoredPosition += new Vector2(horizontal ? eventData.delta.x : 0f, vertical ? eventData.delta.y : 0f);
-            onValueChanged.Invoke(normalizedPosition);
-        }
+        public virtual void OnDrag(PointerEventData eventData) { }
         public virtual void OnEndDrag(PointerEventData eventData) { }
-        public virtual void OnScroll(PointerEventData data) { }
-        protected virtual void LateUpdate() { }
-        protected virtual void OnEnable() { }
-        protected virtual void OnDisable() { }
     }
 
     public abstract class LayoutGroup : UIBehaviour

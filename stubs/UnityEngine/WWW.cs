@@ -13,7 +13,7 @@ namespace UnityEngine
         public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
     }
 
-    public class WWW : IDisposable
+    public class WWW
     {
         static readonly HttpClient _client = new HttpClient();
         byte[] _bytes = new byte[0];
@@ -50,6 +50,5 @@ namespace UnityEngine
         {
             get { var t = new Texture2D(2, 2); t.LoadImage(_bytes); return t; }
         }
-        public void Dispose() { }
     }
 }

@@ -6,7 +6,7 @@ namespace CP.Core
 {
     public class ViewAnimator : MonoBehaviour
     {
-        public void Show(bool show, bool wasBack = false, bool animateInstantly = false)
+        public void Show(bool show, bool wasBack, bool animateInstantly)
         {
             gameObject.SetActive(show);
         }

@@ -1,7 +1,7 @@
 // Stand-in of Prime31's EtceteraAndroid: the device's local notifications and share sheet. A
 // scheduled notification is delivered by EtceteraAndroidManager when its time comes in the frame
-// loop; a share is kept in Shares, where a host reads it as the share sheet would show it.
-using System.Collections.Generic;
+// loop; a share is logged, as the share sheet would show it.
+using UnityEngine;
 
 namespace Prime31
 {
@@ -10,11 +10,6 @@ namespace Prime31
     /// </summary>
     public class EtceteraAndroid
     {
-        /// <summary>
-        /// The texts shared, in order.
-        /// </summary>
-        public static readonly List<string> Shares = new List<string>();
-
         private static int _lastNotificationId;
 
         /// <summary>
@@ -32,9 +27,9 @@ namespace Prime31
             EtceteraAndroidManager.Cancel(notificationId);
         }
 
-        public static void shareWithNativeShareIntent(string text, string subject, string chooserText, string fullPathToImage = null)
+        public static void shareWithNativeShareIntent(string text, string subject, string chooserText, string fullPathToImage)
         {
-            Shares.Add(text);
+            Debug.Log("Shared: " + text);
         }
     }
 }

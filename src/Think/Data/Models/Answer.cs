@@ -15,14 +15,12 @@ namespace Think.Data.Models
         {
             UserId = userId;
             MoveId = moveId;
-            QuestionId = questionId;
             TimeUsed = timeUsed;
             Choice = choice;
         }
 
         public Guid UserId { get; set; }
         public Guid MoveId { get; set; }
-        public Guid QuestionId { get; set; }
 
         /// <summary>
         /// Milliseconds from the question showing to the answer.
