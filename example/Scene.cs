@@ -52,7 +52,8 @@ public static class Scene
         { "NotificationItemUI.ActionButtons", Times(2, typeof(Button)) },
         { "NotificationItemUI.ActionTexts", Times(2, typeof(Text)) },
         { "MiniGameController.Flows", new[] { T(typeof(TutorialFlow), typeof(CanvasGroup)), T(typeof(GettingDataFlow), typeof(CanvasGroup)), T(typeof(NameSearchFlow), typeof(CanvasGroup)), T(typeof(MiniGameChallengeFlow), typeof(CanvasGroup)) } },
-        { "MiniGameController.PersistentComponents", new[] { T(typeof(MiniGameStandardBackground)), T(typeof(MiniGameStandardHeader)), T(typeof(RoundTimer)), T(typeof(StandardCloseButton)), T(typeof(StandardGameOver)), T(typeof(PostGameStandardButtons)) } },
+        { "MiniGameController.PersistentComponents", new[] { T(typeof(MiniGameStandardBackground)), T(typeof(MiniGameStandardHeader)), T(typeof(RoundTimer)), T(typeof(StandardCloseButton)), T(typeof(StandardGameOver)), T(typeof(PostGameCards)), T(typeof(PostGameStandardButtons)) } },
+        { "PostGameCards.HighscoreCards", Times(1, typeof(MiniGameHighscoreCard)) },
         { "NameSearchBoard.AllLetterObjects", Times(77, typeof(NameSearchLetter)) },
         { "NewsWheelGame.WheelTexts", Times(6, typeof(Text)) },
         { "NewsWheelGame.WheelImages", Times(6, typeof(Image)) },
@@ -103,8 +104,21 @@ public static class Scene
     /// when that is a list too), so hiding that object hides them.</summary>
     static readonly Dictionary<string, string> Nested = new Dictionary<string, string>
     {
+        { "PostGameCards.HighscoreCards", "Content" }, { "MiniGameHighscoreCard.Icon", "ContentParent" }, { "MiniGameHighscoreCard.Header", "ContentParent" },
+        { "MiniGameHighscoreCard.SubText", "ContentParent" }, { "MiniGameHighscoreCard.ShareText", "ContentParent" },
         { "StandardQuestionButtons.ButtonBackgrounds", "ButtonObjects" }, { "StandardQuestionButtons.ButtonTexts", "ButtonObjects" },
         { "NotificationItemUI.ActionButtons", "ActionContent" }, { "NotificationItemUI.ActionTexts", "ActionContent" },
+    };
+
+    /// <summary>What is saved hidden, as the game shows it when its time comes: the prefabs carrying
+    /// these types, the objects of these fields.</summary>
+    static readonly Type[] HiddenPrefabs = { typeof(PostGameStandardButtons) };
+    static readonly string[] HiddenFields = { "PostGameCards.Content" };
+
+    /// <summary>The captions that the scene's labels hold.</summary>
+    static readonly Dictionary<string, string> Captions = new Dictionary<string, string>
+    {
+        { "PostGameStandardButtons.TryAgainButtonText", "TRY AGAIN" }, { "PostGameStandardButtons.ContinueButtonText", "CONTINUE" },
     };
 
     static Type[] T(params Type[] types) { return types; }
@@ -269,20 +283,24 @@ public static class Scene
             string parentName;
             if (!Nested.TryGetValue(f.DeclaringType.Name + "." + f.Name, out parentName)) continue;
             var parent = target.GetType().GetField(parentName).GetValue(target);
-            var items = ((IEnumerable)f.GetValue(target)).Cast<Component>().ToList();
+            var value = f.GetValue(target);
+            var items = value is IList ? ((IList)value).Cast<object>().ToList() : new List<object> { value };
             for (var i = 0; i < items.Count; i++)
             {
                 var p = parent is IList ? ((IList)parent)[i] : parent;
-                items[i].transform.SetParent(p is GameObject ? ((GameObject)p).transform : ((Component)p).transform, false);
+                TransformOf(items[i]).SetParent(TransformOf(p), false);
             }
         }
     }
+
+    static Transform TransformOf(object o) { return o is GameObject ? ((GameObject)o).transform : ((Component)o).transform; }
 
     static object MakeEntry(Type elementType, string name, Type[] components, Component owner, int depth)
     {
         var prefab = name.IndexOf("flow", StringComparison.OrdinalIgnoreCase) >= 0 || name.IndexOf("component", StringComparison.OrdinalIgnoreCase) >= 0;
         var go = prefab ? Engine.CreatePrefab(name) : new GameObject(name);
         if (!prefab) go.transform.SetParent(owner.transform, false);
+        if (prefab && components.Any(HiddenPrefabs.Contains)) go.SetActive(false);
         foreach (var t in components)
         {
             if (t == typeof(RectTransform)) continue;
@@ -309,6 +327,7 @@ public static class Scene
         {
             var go = isPrefab ? Engine.CreatePrefab(fieldName) : new GameObject(fieldName);
             if (!isPrefab) go.transform.SetParent(owner.transform, false);
+            if (HiddenFields.Contains(key)) go.SetActive(false);
             Type[] extra;
             if (Extra.TryGetValue(key, out extra))
             {
@@ -317,6 +336,8 @@ public static class Scene
             if (type == typeof(GameObject)) return go;
             var c = type == typeof(Transform) || type == typeof(RectTransform) ? go.transform : go.GetComponent(type) ?? go.AddComponent(type);
             Fill(c, depth + 1);
+            string caption;
+            if (Captions.TryGetValue(key, out caption)) ((Text)c).text = caption;
             return c;
         }
         if (type == typeof(Texture2D) || type == typeof(Texture)) return new Texture2D(2, 2) { name = fieldName };

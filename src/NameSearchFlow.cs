@@ -81,6 +81,7 @@ public class NameSearchFlow : MonoBehaviour, IMiniGameFlowComponent
     _game = game;
     _points = 0;
     _boardsPlayed = 0;
+    _questionIndex = 0;
     _answers = new List<InnerAnswer>();
 
     _feedbackColor = ColorManager.ParseHex(game.BackgroundFontColor);
@@ -168,8 +169,15 @@ public class NameSearchFlow : MonoBehaviour, IMiniGameFlowComponent
     _context.SetFinalScoreForGame(_points, true);
     Singleton<FacebookConnectionManager>.Instance.LogEvent("MiniGameCompleted");
 
-    if (_endAction != null)
-      _endAction(true);
+    // This round's result cards, then Try again / Continue; Continue goes on to the next flow.
+    var controller = _context.Controller;
+    controller.PostGameCards.StartAnimating(() => controller.PostGameStandardButtons.Show(() =>
+    {
+      controller.PostGameCards.Hide();
+      controller.PostGameStandardButtons.Hide();
+      if (_endAction != null)
+        _endAction(true);
+    }));
   }
 
   IEnumerator RunQuestion()

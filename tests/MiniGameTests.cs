@@ -97,9 +97,9 @@ public class MiniGameTests
         return null;
     }
 
-    /// <summary>Plays boards finding the given number of names each, then waits for game over
-    /// (the challenge flow coming up).</summary>
-    MiniGameChallengeFlow PlayRound(MiniGameController controller, params int[] namesPerBoard)
+    /// <summary>Plays boards finding the given number of names each, then waits for the end of
+    /// the round: the result card, then (not before) Try again / Continue. Returns the card.</summary>
+    MiniGameHighscoreCard EndOfRound(MiniGameController controller, params int[] namesPerBoard)
     {
         Action<int> previous = null;
         foreach (var n in namesPerBoard)
@@ -108,11 +108,24 @@ public class MiniGameTests
             previous = board.WhenWordFound;
             FindNames(board, controller, n);
         }
-        MiniGameChallengeFlow flow = null;
-        // The flow begins once faded in: its own header shows in place of the game's.
-        Assert.True(_fixture.Host.RunUntil(() => (flow = Active<MiniGameChallengeFlow>()) != null && flow.GetComponent<CanvasGroup>().interactable && flow.InternalHeaderObject.activeSelf, 60f));
+        MiniGameHighscoreCard card = null;
+        Assert.True(_fixture.Host.RunUntil(() => (card = Active<MiniGameHighscoreCard>()) != null && card.ContentParent.activeSelf, 60f));
+        Assert.Null(Active<PostGameStandardButtons>());
+        Assert.True(_fixture.Host.RunUntil(() => Active<PostGameStandardButtons>() != null));
         // No further board came after the last one played.
         Assert.Equal(previous, Active<NameSearchBoard>().WhenWordFound);
+        return card;
+    }
+
+    /// <summary>Plays a round to its end, then Continue; waits for the challenge flow.</summary>
+    MiniGameChallengeFlow PlayRound(MiniGameController controller, params int[] namesPerBoard)
+    {
+        EndOfRound(controller, namesPerBoard);
+        Engine.Run(() => controller.PostGameStandardButtons.ContinueClick());
+        MiniGameChallengeFlow flow = null;
+        // The flow begins once faded in: its own header shows in place of the game's.
+        Assert.True(_fixture.Host.RunUntil(() => (flow = Active<MiniGameChallengeFlow>()) != null && flow.GetComponent<CanvasGroup>().interactable && flow.InternalHeaderObject.activeSelf));
+        Assert.Null(Active<PostGameStandardButtons>());
         return flow;
     }
 
@@ -227,23 +240,55 @@ public class MiniGameTests
     }
 
     [Fact]
-    public void AfterGameOver_TryAgainStartsANewRound_AndCloseLeavesTheGame()
+    public void EndOfRound_CardByScoreAgainstTheBest_ThenTryAgainStartsANewRoundEveryTime_AndCloseLeavesTheGame()
     {
-        var page = OpenPage(PremierLeague);
+        // A game no one has played yet.
+        var page = OpenPage(NewGameLike(PremierLeague, game => { }));
         var controller = Play(page);
-        PlayRound(controller, 0);
-        var lastBoard = Active<NameSearchBoard>().WhenWordFound;
+        var language = LanguageManager.Instance;
+        Assert.Null(Active<PostGameStandardButtons>());
 
-        Engine.Run(() => controller.PostGameStandardButtons.TryAgainClick());
-        NextBoard(lastBoard);
-        Assert.Equal(-1, controller.Context.GameScore);
-        Assert.True(MiniGameManager.IsPlaying);
-        Assert.False(Active<MiniGameChallengeFlow>().GetComponent<CanvasGroup>().interactable);
+        // 1 name on board 1 = 110, the first best.
+        var card = EndOfRound(controller, 1, 0);
+        Assert.Equal(language.GetString("MINIGAME_SCORECARD_NEW_HIGHSCORE_HEADER").ToUpper(), card.Header.text);
+
+        for (var i = 0; i < 2; i++)
+        {
+            var last = Active<NameSearchBoard>().WhenWordFound;
+            Engine.Run(() => controller.PostGameStandardButtons.TryAgainClick());
+            var board = NextBoard(last);
+            Assert.Null(Active<PostGameStandardButtons>());
+            Assert.False(card.ContentParent.activeInHierarchy);
+            // The first board is the question that the description showed.
+            var tiles = board.LettersOld.ToDictionary(x => ((int)x.BoardPosition.x, (int)x.BoardPosition.y));
+            var question = controller.Context.SortedQuestions[0];
+            Assert.Equal(question.Content, Active<NameSearchFlow>().Descriptiontext.text);
+            Assert.Contains(question.Correct.Split(','), name => Place(tiles, name) != null);
+            // Nothing found: below the best of 110.
+            card = EndOfRound(controller, 0);
+            Assert.Equal(language.GetString("MINIGAME_SCORECARD_NOT_BEST_HEADER").ToUpper(), card.Header.text);
+            Assert.Equal(language.GetString("MINIGAME_SCORECARD_NOT_BEST").Replace("{score}", "110"), card.SubText.text);
+        }
 
         Engine.Run(() => controller.CloseButton.CloseClick());
         Assert.True(_fixture.Host.RunUntil(() => controller == null));
         Assert.False(MiniGameManager.IsPlaying);
         Assert.Same(page, PageController.Instance.currentPage);
+    }
+
+    /// <summary>A new mini game in the server's store: a copy of the given one with an id of its
+    /// own, changed as given.</summary>
+    static Guid NewGameLike(Guid original, Action<MiniGame> change)
+    {
+        var id = Guid.NewGuid();
+        lock (Store)
+        {
+            var game = GameServer.Store.Copy(Store.MiniGames.First(x => x.Id == original));
+            game.Id = id;
+            change(game);
+            Store.MiniGames.Add(game);
+        }
+        return id;
     }
 
     [Fact]
@@ -252,15 +297,7 @@ public class MiniGameTests
         // A game with an empty question list, and one whose questions come back as nothing.
         foreach (var questions in new[] { new List<QuestionBoolean>(), null })
         {
-            var id = Guid.NewGuid();
-            lock (Store)
-            {
-                var game = GameServer.Store.Copy(Store.MiniGames.First(x => x.Id == WorldCup));
-                game.Id = id;
-                game.Questions = questions;
-                Store.MiniGames.Add(game);
-            }
-            var controller = Play(OpenPage(id));
+            var controller = Play(OpenPage(NewGameLike(WorldCup, game => game.Questions = questions)));
 
             Assert.True(_fixture.Host.RunUntil(() => controller == null));
             Assert.False(MiniGameManager.IsPlaying);
