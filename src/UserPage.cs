@@ -1,9 +1,10 @@
+using System.Threading.Tasks;
 using Think.Data.Models;
 using UnityEngine.UI;
 
 /// <summary>
-/// The profile page of a user: the current user's own page, or a friend's (or any player's) as the
-/// Friend record holds them.
+/// The profile page of a user: the current user's own page, a friend's as the Friend record holds
+/// them, or another player's as the server has them.
 /// </summary>
 public class UserPage : Page
 {
@@ -31,6 +32,23 @@ public class UserPage : Page
 
     public void Show(Friend friend)
     {
+        // A player who is no friend is shown as the server has them.
+        if (friend.State == FriendState.STRANGER)
+        {
+            UserProxy.GetOtherUser(friend.FriendId).ContinueWith(t =>
+            {
+                if (t.Status == TaskStatus.RanToCompletion && t.Result != null)
+                {
+                    Show(t.Result);
+                }
+                else if (PageController.Instance.currentPage == this)
+                {
+                    NotificationManager.Instance.AddMessage(string.Empty, LanguageManager.Instance.GetString("SETTINGS_CONNECT_EMAIL_NO_SERVER_ANSWER"));
+                    PageController.Instance.BackFromCurrentPage();
+                }
+            });
+            return;
+        }
         Header.text = friend.FullName;
         TeamName.text = friend.TeamName;
         Status.text = friend.OnlineState();

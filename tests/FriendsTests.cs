@@ -217,4 +217,29 @@ public class FriendsTests
         _fixture.Host.Execute("tap HelpConnectOverlay.BackgroundTab");
         Assert.False(overlay.gameObject.activeSelf);
     }
+
+    [Fact]
+    public void AStrangersHighscoreCard_OpensTheirProfileAsTheServerHasThem_AnUnknownPlayerGivesTheMessage()
+    {
+        var premierLeagueNameHunter = new Guid("92ddf7d3-faea-43f3-abaa-ec604a2fe873");
+        User stranger;
+        var token = _fixture.NewPlayer("Dana", out stranger);
+        lock (Store) stranger.TeamName = "Harbour Town";
+        _fixture.Post(token, "minigamehighscores/SetHighscore", new { miniGameId = premierLeagueNameHunter, score = 5 });
+        _fixture.GoHome();
+        Engine.Run(() => PageController.Instance.ShowMiniGameEntryPage(premierLeagueNameHunter, false));
+        MiniGameHighscoreFriendCard card = null;
+        Assert.True(_fixture.Host.RunUntil(() => (card = UnityEngine.Object.FindObjectsOfType<MiniGameHighscoreFriendCard>().FirstOrDefault(x => x.gameObject.activeInHierarchy && x.NameText.text.StartsWith("DANA"))) != null));
+
+        Engine.Run(card.OnClick);
+        var page = (UserPage)PageController.Instance.currentPage;
+        Assert.True(_fixture.Host.RunUntil(() => page.Header.text == stranger.FullName));
+        Assert.Equal("Harbour Town", page.TeamName.text);
+
+        Engine.Run(() => PageController.Instance.ShowProfilePage(new Friend { FriendId = Guid.NewGuid(), State = FriendState.STRANGER }));
+        Assert.True(_fixture.Host.RunUntil(() => NotificationManager.Instance.MessageText.gameObject.activeSelf));
+        Assert.Equal(LanguageManager.Instance.GetString("SETTINGS_CONNECT_EMAIL_NO_SERVER_ANSWER"), NotificationManager.Instance.MessageText.text);
+        Assert.Same(page, PageController.Instance.currentPage);
+        Engine.Run(NotificationManager.Instance.MessageOk);
+    }
 }

@@ -38,6 +38,12 @@ namespace GameServer
             };
 
             routes["users/GetUser"] = c => c.Me;
+            // Another player as others see them; nothing for an unknown id.
+            routes["users/GetOtherUser"] = c =>
+            {
+                var user = c.Store.UserById(c.Get<Guid>("id"));
+                return user == null ? null : new User { Id = user.Id, FirstName = user.FirstName, LastName = user.LastName, TeamName = user.TeamName, ImageUrl = user.ImageUrl, Verified = user.Verified };
+            };
             routes["users/UpdateUser"] = c =>
             {
                 var attribute = c.Get<string>("attribute");
