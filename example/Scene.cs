@@ -29,13 +29,13 @@ public static class Scene
     };
 
     /// <summary>The views that no class of their own shows: a plain BaseView each.</summary>
-    static readonly Views[] PlainViews = { Views.Login, Views.About, Views.ScrollerMiniGames, Views.ScrollerOnlineGame };
+    static readonly Views[] PlainViews = { Views.Login, Views.About, Views.ScrollerMiniGames, Views.ScrollerQuiz };
 
     static readonly Dictionary<Type, Views> ViewTypes = new Dictionary<Type, Views>
     {
         { typeof(LoadingView), Views.Loading }, { typeof(PreviewView), Views.Preview }, { typeof(MatchView), Views.Match },
         { typeof(ScrollerViewProfile), Views.ScrollerProfile },
-        { typeof(ScrollerViewQuiz), Views.ScrollerQuiz }, { typeof(ScrollerViewSearch), Views.ScrollerSearch },
+        { typeof(ScrollerViewQuiz), Views.ScrollerOnlineGame }, { typeof(ScrollerViewSearch), Views.ScrollerSearch },
         { typeof(ScrollerViewNews), Views.ScrollerNews }, { typeof(ScrollerViewNotifications), Views.ScrollerNotifications },
     };
 

@@ -1,7 +1,7 @@
 using System;
 
 /// <summary>
-/// The quiz tab: its list holds the quiz cards that CardBuilderNew builds.
+/// The Online game tab: its list holds the quiz cards that CardBuilderNew builds.
 /// </summary>
 public class ScrollerViewQuiz : CardScrollerView
 {

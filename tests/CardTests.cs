@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static GameFixture;
 
 /// <summary>
 /// The main tabs' cards (issue 5): the home list the rules build from the server's data, a card's
@@ -18,12 +19,6 @@ public class CardTests
     public CardTests(GameFixture fixture)
     {
         _fixture = fixture;
-    }
-
-    /// <summary>The cards of a tab's list, in the list's order.</summary>
-    static List<Card> Cards(Views view)
-    {
-        return NavigationManager.Instance.GetView(view).GetComponentInChildren<ContentScroll>().ScrollerObjectsList.Select(x => x.GetComponent<Card>()).ToList();
     }
 
     [Fact]
@@ -66,9 +61,9 @@ public class CardTests
         // Opened from the card, not as onboarding: it can be closed.
         Assert.True(pickPage.InternalCloseButton.activeSelf);
 
-        // A quiz card on the quiz tab opens the category page of its quiz.
-        Engine.Run(() => NavigationManager.Instance.ShowView(Views.ScrollerQuiz));
-        Engine.Run(Cards(Views.ScrollerQuiz).First(x => x.CurrentCard.GetType().Name == "CategoryCardData").OnTap);
+        // A quiz card on the Online game tab opens the category page of its quiz.
+        _fixture.Host.Execute("tap FooterElementOnlineGame.OnClick");
+        Engine.Run(Cards(Views.ScrollerOnlineGame).First(x => x.CurrentCard.GetType().Name == "CategoryCardData").OnTap);
         Assert.IsType<CategoryPage>(PageController.Instance.currentPage);
     }
 
@@ -76,8 +71,8 @@ public class CardTests
     public void SeeAllCard_SearchesItsTag_AndListsTheQuizzesClosestToItFirst()
     {
         _fixture.GoHome();
-        Engine.Run(() => NavigationManager.Instance.ShowView(Views.ScrollerQuiz));
-        var seeAll = Cards(Views.ScrollerQuiz).First(x => x.CurrentCard is SeeAllQuizzesCardData);
+        _fixture.Host.Execute("tap FooterElementOnlineGame.OnClick");
+        var seeAll = Cards(Views.ScrollerOnlineGame).First(x => x.CurrentCard is SeeAllQuizzesCardData);
         // The first group is the "Football" tag's.
         Engine.Run(seeAll.OnTap);
 

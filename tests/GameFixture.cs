@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -33,6 +34,12 @@ public sealed class GameFixture : IDisposable
     public static T Active<T>() where T : Component
     {
         return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(x => x.gameObject.activeInHierarchy);
+    }
+
+    /// <summary>The cards of a tab's list, in the list's order.</summary>
+    public static List<Card> Cards(Views view)
+    {
+        return NavigationManager.Instance.GetView(view).GetComponentInChildren<ContentScroll>().ScrollerObjectsList.Select(x => x.GetComponent<Card>()).ToList();
     }
 
     public GameFixture()

@@ -20,6 +20,17 @@ public class PostMatchTests
         _fixture = fixture;
     }
 
+    /// <summary>The division page as the user opens it: the Online game tab's season card.</summary>
+    DivisionPage OpenDivisionPage()
+    {
+        _fixture.GoHome();
+        _fixture.Host.Execute("tap FooterElementOnlineGame.OnClick");
+        Engine.Run(Cards(Views.ScrollerOnlineGame).Single(x => x.CurrentCard is SeasonCardData).OnTap);
+        Assert.True(_fixture.Host.RunUntil(() => PageController.Instance.currentPage is DivisionPage));
+        _fixture.Host.RunFrames(0.5f);
+        return (DivisionPage)PageController.Instance.currentPage;
+    }
+
     static Division Div(int index)
     {
         return DivisionManager.Divisions.Single(x => x.Index == index);
@@ -54,7 +65,8 @@ public class PostMatchTests
             Assert.Equal(1, season.MatchesPlayed);
 
             // The newest row of the history is this match, coloured as a win.
-            Engine.Run(() => PageController.Instance.ShowMatchesPlayedPage(false));
+            var divisionPage = OpenDivisionPage();
+            Engine.Run(divisionPage.SeeAllMatches);
             _fixture.Host.RunFrames(1f);
             var row = UnityEngine.Object.FindObjectsOfType<MatchesPlayedPageElement>().First(x => x.GetType() == typeof(MatchesPlayedPageElement) && x.gameObject.activeInHierarchy && x.ResultContent.activeSelf);
             Assert.Equal("C. " + opponent.LastName, row.OpponentName.text);
@@ -97,9 +109,7 @@ public class PostMatchTests
             Func<int, int, string> subHeader = (division, points) =>
             {
                 user.CurrentSeason = new Season(UserManager.MyUserId, 1, Div(division)) { Points = points, MatchesPlayed = 2 };
-                Engine.Run(() => PageController.Instance.ShowDivisionPage(false));
-                _fixture.Host.RunFrames(0.5f);
-                return Active<DivisionPage>().DivSubHeader.text;
+                return OpenDivisionPage().DivSubHeader.text;
             };
             Func<int, string> name = index => LanguageManager.Instance.GetString(Div(index).NameString).ToUpper();
             Assert.Contains(name(2), subHeader(3, Div(3).RelegationLimit));
