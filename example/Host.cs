@@ -127,7 +127,7 @@ public class Host
             component = component.Substring(0, bracket);
         }
         var instances = ActiveComponents().Where(c => c.GetType().Name == component || BaseNames(c.GetType()).Contains(component)).ToList();
-        if (index >= instances.Count) return string.Format("tap: no active {0}[{1}] ({2} active)\n", component, index, instances.Count);
+        if (index < 0 || index >= instances.Count) return string.Format("tap: no active {0}[{1}] ({2} active)\n", component, index, instances.Count);
         var instance = instances[index];
         var method = instance.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
             .Where(m => m.Name == methodName && m.GetParameters().Count(p => !p.HasDefaultValue) <= args.Length && m.GetParameters().Length >= args.Length)

@@ -51,6 +51,8 @@ public static class Scene
         { "CardPool.OverlayPrefabs", Times(1, typeof(AppNewsCardOverlay)) },
         { "NotificationItemUI.ActionButtons", Times(2, typeof(Button)) },
         { "NotificationItemUI.ActionTexts", Times(2, typeof(Text)) },
+        { "PreviewView.HomeNumbers", Times(7, typeof(Text)) }, { "PreviewView.HomeLineup", Times(7, typeof(Text)) },
+        { "PreviewView.AwayNumbers", Times(7, typeof(Text)) }, { "PreviewView.AwayLineup", Times(7, typeof(Text)) },
         { "MiniGameController.Flows", new[] { T(typeof(TutorialFlow), typeof(CanvasGroup)), T(typeof(GettingDataFlow), typeof(CanvasGroup)), T(typeof(NameSearchFlow), typeof(CanvasGroup)), T(typeof(MiniGameChallengeFlow), typeof(CanvasGroup)) } },
         { "MiniGameController.PersistentComponents", new[] { T(typeof(MiniGameStandardBackground)), T(typeof(MiniGameStandardHeader)), T(typeof(RoundTimer)), T(typeof(StandardCloseButton)), T(typeof(StandardGameOver)), T(typeof(PostGameCards)), T(typeof(PostGameStandardButtons)) } },
         { "PostGameCards.HighscoreCards", Times(1, typeof(MiniGameHighscoreCard)) },
@@ -108,6 +110,10 @@ public static class Scene
         { "MiniGameHighscoreCard.SubText", "ContentParent" }, { "MiniGameHighscoreCard.ShareText", "ContentParent" },
         { "StandardQuestionButtons.ButtonBackgrounds", "ButtonObjects" }, { "StandardQuestionButtons.ButtonTexts", "ButtonObjects" },
         { "NotificationItemUI.ActionButtons", "ActionContent" }, { "NotificationItemUI.ActionTexts", "ActionContent" },
+        { "NotificationItemUI.ActionContent", "NotificationContent" },
+        { "FriendInvitePopup.Name", "CanvasG" }, { "ChallengePopup.Name", "CanvasG" }, { "ChallengePopup.CategoryTitle", "CanvasG" },
+        { "NewsWheelAcceptCategoryOverlay.OpponentName", "OpponentObject" }, { "NewsWheelAcceptCategoryOverlay.OpponentLevel", "OpponentObject" },
+        { "NameSearchFlow.Descriptiontext", "DescriptionObject" }, { "MatchesPlayedPageElement.dateText", "DateContent" },
     };
 
     /// <summary>What is saved hidden, as the game shows it when its time comes: the prefabs carrying

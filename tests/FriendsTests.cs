@@ -139,7 +139,7 @@ public class FriendsTests
         // The popup's class is internal to the game: its parts by name.
         var popup = Host.ActiveComponents().First(x => x.GetType().Name == "FriendInvitePopup").transform;
         var shown = popup.Find("CanvasG").GetComponent<CanvasGroup>();
-        var name = popup.Find("Name").GetComponent<Text>();
+        var name = shown.transform.Find("Name").GetComponent<Text>();
         // Answered once faded in (the fade ends a frame after the popup is fully shown).
         Assert.True(_fixture.Host.RunUntil(() => shown.alpha >= 1 && name.text == first.FullName));
         _fixture.Host.RunFrames(0.1f);

@@ -242,8 +242,8 @@ public class MiniGameTests
     [Fact]
     public void EndOfRound_CardByScoreAgainstTheBest_ThenTryAgainStartsANewRoundEveryTime_AndCloseLeavesTheGame()
     {
-        // A game no one has played yet.
-        var page = OpenPage(NewGameLike(PremierLeague, game => { }));
+        // A game no one has played yet, in no topic's list.
+        var page = OpenPage(NewGameLike(PremierLeague, game => game.TopicIdsString = null));
         var controller = Play(page);
         var language = LanguageManager.Instance;
         Assert.Null(Active<PostGameStandardButtons>());

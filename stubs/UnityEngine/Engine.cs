@@ -88,7 +88,8 @@ namespace UnityEngine
                 for (var n = _queue.Count; n > 0; n--)
                 {
                     System.Threading.Tasks.Task task;
-                    if (_queue.TryDequeue(out task)) TryExecuteTask(task);
+                    // A continuation that throws is logged, as the engine logs an exception on the main thread.
+                    if (_queue.TryDequeue(out task) && TryExecuteTask(task) && task.Exception != null) Debug.LogException(task.Exception.InnerException);
                 }
             }
 
