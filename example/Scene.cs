@@ -102,8 +102,8 @@ public static class Scene
     /// a card overlay's card, which the card sets when it takes the overlay.</summary>
     static readonly string[] Empty = { "LoadingView.SplashOverlay", "UniqueCardOverlay.User" };
 
-    /// <summary>List entries that stand inside another field of their object (the same index of it
-    /// when that is a list too), so hiding that object hides them.</summary>
+    /// <summary>Fields (or a list's entries) that stand inside another field of their object (the
+    /// same index of it when that is a list too), so hiding that object hides them.</summary>
     static readonly Dictionary<string, string> Nested = new Dictionary<string, string>
     {
         { "PostGameCards.HighscoreCards", "Content" }, { "MiniGameHighscoreCard.Icon", "ContentParent" }, { "MiniGameHighscoreCard.Header", "ContentParent" },

@@ -219,7 +219,8 @@ static class MatchDriver
             }
             var correct = match.Questions.Find(x => x.Id == move.QuestionId).CorrectAnswer.ToUpper();
             var index = buttons.ButtonTexts.FindIndex(x => x.text == correct);
-            Engine.Run(() => buttons.AnswerClick(index));
+            // Once the buttons show this question's answers.
+            if (index >= 0) Engine.Run(() => buttons.AnswerClick(index));
         }
     }
 
