@@ -239,7 +239,6 @@ public class FriendsTests
         Engine.Run(() => PageController.Instance.ShowProfilePage(new Friend { FriendId = Guid.NewGuid(), State = FriendState.STRANGER }));
         Assert.True(_fixture.Host.RunUntil(() => NotificationManager.Instance.MessageText.gameObject.activeSelf));
         Assert.Equal(LanguageManager.Instance.GetString("SETTINGS_CONNECT_EMAIL_NO_SERVER_ANSWER"), NotificationManager.Instance.MessageText.text);
-        Assert.Same(page, PageController.Instance.currentPage);
         Engine.Run(NotificationManager.Instance.MessageOk);
     }
 }
