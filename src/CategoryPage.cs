@@ -80,11 +80,12 @@ public class CategoryPage : Page {
 
         if (_category.IsShell) {
             LoadOverlay.Show();
+            category = _category;
 
             Singleton< CategoryManager >.Instance.GetCategoryNew(_category.Id, _category.LanguageId, (cat) => {
-                // The fetched category is only shown if its Id still matches the requested one, so
-                // a late response never overwrites a different category.
-                if (cat == null || cat.Id == _category.Id) { // Make sure that the user hasn't switched category while we were fetching the category
+                // The fetched category is only shown if its Id still matches the category the page
+                // was last asked for, so a late response never overwrites a different category.
+                if (cat == null || cat.Id == category.Id) { // Make sure that the user hasn't switched category while we were fetching the category
                     if (cat != null) {
                         Show(cat);
                     }
@@ -268,7 +269,7 @@ public class CategoryPage : Page {
             AnalyticsLogger.MatchRequest(isRanked? AnalyticsKeys.MatchActionTypes.RankedCategoryPage: AnalyticsKeys.MatchActionTypes.UnrankedCategoryPage, category.Id);
             AnalyticsLogger.QuizStart(category.Id, "Online", string.Empty);
 			AnalyticsLogger.QuizStartFromQuizPage(category.Id, "Online", string.Empty);
-            AnalyticsLogger.QuizOnlineStart("Ranked");
+            AnalyticsLogger.QuizOnlineStart(isRanked? "Ranked" : "Unranked");
             Singleton<MatchManager>.Instance.RequestMatch(category, isRanked, isRanked? AnalyticsKeys.MatchActionTypes.RankedCategoryPage : AnalyticsKeys.MatchActionTypes.UnrankedCategoryPage);
         } else {
             AnalyticsLogger.QuizStart(category.Id, "Online_TUTORIAL", string.Empty);
@@ -394,8 +395,9 @@ public class CategoryPage : Page {
             }
             
             Singleton<FriendManager>.Instance.SearchNewFriends( SearchField.text, () => { }, (resultList, sQuerry) => {
-                // Results that arrive after the search was closed are dropped.
-                if(_isSearching) {
+                // Results that arrive after the search was closed, or for an older query, are
+                // dropped.
+                if(_isSearching && sQuerry == SearchField.text) {
                     foreach(Friend friend in resultList) {
                         // Server results already in the local matches are skipped so no one
                         // appears twice.

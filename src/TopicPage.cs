@@ -6,6 +6,7 @@ using UnityEngine.UI;
 public class TopicPage : Page
 {
     private Think.Data.Models.Topic _topic;
+    private System.Guid _topicId;
     
     public Text TopicTitleHeader;
     public SimpleScroller QuizScroller;
@@ -44,13 +45,14 @@ public class TopicPage : Page
         LoadOverlay.Show(false);
 
         var currentFrame = Time.frameCount;
+        _topicId = topicId;
 
         Singleton<TopicManager>.Instance.GetTopic(topicId,
             topic =>
             {
-                // A reply for a topic other than the one this call asked for leaves the page
-                // untouched, so only the matching topic fills it.
-                if (topic.Id == topicId)
+                // A reply to a call other than the page's latest leaves the page untouched, so only
+                // the topic last asked for fills it.
+                if (topicId == _topicId)
                 {
                     // Passing true only when the callback arrives on a later frame than Show; a
                     // topic served within the same frame hides the overlay with false instead.

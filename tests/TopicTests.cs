@@ -7,7 +7,7 @@ using static GameFixture;
 
 /// <summary>
 /// Topics (issue 10): following and unfollowing a topic from its page, and picking topics to
-/// follow when the user follows none.
+/// follow when the user follows none; a topic or quiz page opened while another loads (issue 29).
 /// </summary>
 [Collection("game")]
 public class TopicTests
@@ -45,6 +45,36 @@ public class TopicTests
         Assert.True(_fixture.Host.RunUntil(() => TopicManager.Instance.FollowedTopics.Count == 0));
         Assert.Empty(ServerFollowed());
         Assert.True(page.FollowObject.activeSelf);
+    }
+
+    [Fact]
+    public void TopicPage_OpenedWhileAnotherTopicLoads_IsNotFilledByTheEarlierTopic()
+    {
+        _fixture.GoHome();
+        // Legends, then a topic the server does not have, opened before Legends arrives.
+        Engine.Run(() => PageController.Instance.ShowTopicPage(Legends, false));
+        Engine.Run(() => PageController.Instance.ShowTopicPage(Guid.NewGuid(), false));
+        var page = Assert.IsType<TopicPage>(PageController.Instance.currentPage);
+        _fixture.Host.RunFrames(2f);
+        Assert.Equal(string.Empty, page.TopicTitleHeader.text);
+    }
+
+    [Fact]
+    public void CategoryPage_OpenedWhileAQuizLoads_KeepsTheCategoryLastOpened()
+    {
+        // A quiz published after the game fetched its quizzes is fetched when opened from a topic.
+        var quiz = new Think.Data.Models.Category { Id = Guid.NewGuid(), LanguageId = new Guid("746fb67f-2467-483a-807b-2e01e74ff98b"), Title = "Superliga", Active = true };
+        lock (Store) Store.Categories.Add(quiz);
+        _fixture.GoHome();
+        Think.Data.Models.Category premierLeague = null;
+        Engine.Run(() => CategoryManager.Instance.GetCategoryNew(MatchDriver.PremierLeague, MatchDriver.English, x => premierLeague = x));
+        Assert.True(_fixture.Host.RunUntil(() => premierLeague != null));
+
+        Engine.Run(() => PageController.Instance.ShowCategoryPage(new Think.Data.Models.Category { Id = quiz.Id, LanguageId = quiz.LanguageId, Title = quiz.Title, IsShell = true }, false));
+        Engine.Run(() => PageController.Instance.ShowCategoryPage(premierLeague, false));
+        var page = Assert.IsType<CategoryPage>(PageController.Instance.currentPage);
+        _fixture.Host.RunFrames(2f);
+        Assert.Equal("PREMIER LEAGUE", page.Header.text);
     }
 
     static PickTopicDisplayTile Tile(string name)
