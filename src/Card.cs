@@ -373,7 +373,7 @@ public class Card : MonoBehaviour
   /// </summary>
   private void SetImage(string url, RawImage imageObject, GameObject imageParent, ImageManager.ImgType imageType)
   {
-    if (imageObject == null || ImageParent == null)
+    if (imageObject == null || imageParent == null)
     {
       return;
     }

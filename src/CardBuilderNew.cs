@@ -100,8 +100,7 @@ public class CardBuilderNew : Singleton<CardBuilderNew>
 	/// </summary>
 	private void GenerateFriendsCards ()
 	{
-		// With no friend list the step counts as done at once. The pending callback is not invoked
-		// on this path.
+		// With no friend list the step counts as done at once.
 		if (FriendManager.Instance.Friendsx != null) {
 			var tempFriendCards = new List<CardData> ();
 
@@ -128,8 +127,10 @@ public class CardBuilderNew : Singleton<CardBuilderNew>
 				_friendDone = true;
 				CheckForCompleted ();
 			});
-		} else
+		} else {
 			_friendDone = true;
+			CheckForCompleted ();
+		}
 	}
 
 
@@ -146,7 +147,7 @@ public class CardBuilderNew : Singleton<CardBuilderNew>
 	{
 		var cards = new List<CardData>();
 
-		if (MiniGameManager.Instance.HomeFeedList.Exists(x=> x.GameTypeEnum == MiniGameTypes.VELRAVEL))
+		if (UserManager.Instance.CurrentUser != null && MiniGameManager.Instance.HomeFeedList.Exists(x=> x.GameTypeEnum == MiniGameTypes.VELRAVEL))
 		{
 			// The Velravel card shows only when Danish is the user's language or one of the
 			// question languages.
@@ -159,7 +160,7 @@ public class CardBuilderNew : Singleton<CardBuilderNew>
 		
 		// The PL card needs this exact mini-game id in the home feed list and English among the
 		// question languages.
-		if (MiniGameManager.Instance.HomeFeedList.Any(x=> x.Id == new Guid("92ddf7d3-faea-43f3-abaa-ec604a2fe873")) && 
+		if (UserManager.Instance.CurrentUser != null && MiniGameManager.Instance.HomeFeedList.Any(x=> x.Id == new Guid("92ddf7d3-faea-43f3-abaa-ec604a2fe873")) && 
 			UserManager.Instance.CurrentUser.QuestionLanguagesAsGuids.Contains(GameConstants.LanguageId_ENGLISH))
 		{
 			cards.Add(new PLCardData(MiniGameManager.Instance.HomeFeedList.FirstOrDefault(x=> x.Id == new Guid("92ddf7d3-faea-43f3-abaa-ec604a2fe873")).Id));
