@@ -52,7 +52,6 @@ public class FooterElementNews : FooterElement
     protected void OnDisable()
     {
         NewsItemManager.OnHasNewNewsChanged -= OnOnHasNewNewsChanged;
-        base.OnEnable();
     }
 
     private void OnOnHasNewNewsChanged(bool hasNewNews)

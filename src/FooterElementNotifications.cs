@@ -37,7 +37,6 @@ public class FooterElementNotifications : FooterElement
     protected void OnDisable()
     {
         NotificationItemManager.OnHasNewNotificationsChanged -= OnHasNewNotificationsChanged;
-        base.OnEnable();
     }
 
     private void OnHasNewNotificationsChanged(bool hasNewNotifications)

@@ -42,7 +42,6 @@ public class FooterElementSearch : FooterElement
     protected void OnDisable()
     {
         MiniGameChallengeManager.HasNewChallengesChanged -= OnHasNewNotificationsChanged;
-        base.OnEnable();
     }
 
     private void OnHasNewNotificationsChanged(bool hasNewNotifications)
