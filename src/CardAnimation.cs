@@ -44,8 +44,8 @@ public class CardAnimation : MonoBehaviour {
 
 	public bool IsAnimating { get; private set; }
 	/// <summary>
-	/// Every started instance is added and never removed, so IsAnyAnimating checks every card that
-	/// has run Start.
+	/// Every started instance is added and removed when destroyed, so IsAnyAnimating checks every
+	/// live card that has run Start.
 	/// </summary>
 	private static List<CardAnimation> staticanimators = new List<CardAnimation>();
 	private static Predicate<CardAnimation> bao = delegate(CardAnimation x) { return x.IsAnimating; };
@@ -53,6 +53,10 @@ public class CardAnimation : MonoBehaviour {
 
 	void Start() {
 		staticanimators.Add (this);
+	}
+
+	void OnDestroy() {
+		staticanimators.Remove (this);
 	}
 
 	void OnEnable () {

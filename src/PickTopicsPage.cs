@@ -85,6 +85,7 @@ public class PickTopicsPage : Page {
         BackButton.Instance.OverrideBackButtonColor(Color.white);
         BackButton.Instance.HideBackButton();
         contentslider.Init();
+        TopicManager.FollowedTopicsUpdated -= OnFollowedTopicsUpdated;
         TopicManager.FollowedTopicsUpdated += OnFollowedTopicsUpdated;
         OnFollowedTopicsUpdated();
         ContentLoaded();
