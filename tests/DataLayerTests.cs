@@ -106,6 +106,43 @@ public class DataLayerTests
     }
 
     [Fact]
+    public void ServerModels_KeepTaglineTranslations_AndTellARefundFromACustomization()
+    {
+        var danish = new Guid("746fb67f-2467-483a-807b-2e01e74ff98b");
+        Category category;
+        lock (Store) category = Store.Categories.Find(x => x.Id == MatchDriver.PremierLeague);
+        var refund = new TransactionVirtual { Id = Guid.NewGuid(), TransactionType = TransactionTypeVirtual.MATCHREFUND };
+        var customization = new TransactionVirtual { Id = Guid.NewGuid(), TransactionType = TransactionTypeVirtual.CUSTOMIZATION };
+        lock (Store)
+        {
+            category.TaglineTranslationsAsDictionary = new Dictionary<Guid, string> { { danish, "Englands bedste række" } };
+            Store.Transactions.TryAdd(UserManager.MyUserId, new List<TransactionVirtual>());
+            Store.Transactions[UserManager.MyUserId].AddRange(new[] { refund, customization });
+        }
+        try
+        {
+            List<Category> found = null;
+            Engine.Run(() => CategoryManager.Instance.SearchCategories("premier", (x, q) => found = x));
+            Assert.True(_fixture.Host.RunUntil(() => found != null));
+            Assert.Equal("Englands bedste række", found.Single(x => x.Id == category.Id).GetContentDescriptions()[danish]);
+
+            var transactions = new TransactionVirtualDataHandler();
+            Engine.Run(transactions.RefreshData);
+            Assert.True(_fixture.Host.RunUntil(() => transactions.Data.Count(x => x.Id == refund.Id || x.Id == customization.Id) == 2));
+            Assert.Equal("Match refund", transactions.Data.Single(x => x.Id == refund.Id).DisplayHeader);
+            Assert.NotEqual("Match refund", transactions.Data.Single(x => x.Id == customization.Id).DisplayHeader);
+        }
+        finally
+        {
+            lock (Store)
+            {
+                category.TaglineTranslations = null;
+                Store.Transactions[UserManager.MyUserId].RemoveAll(x => x == refund || x == customization);
+            }
+        }
+    }
+
+    [Fact]
     public void FailedServerCall_ReachesTheCallbackAsAFailure()
     {
         // The server setting points at a port where nothing listens while the call is made.

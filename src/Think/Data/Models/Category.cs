@@ -74,7 +74,6 @@ namespace Think.Data.Models
 					: String.Empty;
 			}
 		}
-		[JsonIgnore]        
 		public string TaglineTranslations { get; set; }
         
         public string Description { get; set; }

@@ -169,9 +169,9 @@ namespace Think.Data.Models
 		FREECASH,
 		CUSTOMIZATION,
 		/// <summary>
-		/// This equals the implicit next value, so MATCHMISSIONSHUFFLE is 8.
+		/// This equals the implicit next value, so MATCHMISSIONSHUFFLE is 9.
 		/// </summary>
-		MATCHREFUND = 7,
+		MATCHREFUND = 8,
 		MATCHMISSIONSHUFFLE
 	}
 	public enum VersionObjectType
