@@ -275,22 +275,21 @@ public class LanguageManager : DataManager<LanguageManager>
             if (!localHasBeenLoaded) localHasBeenLoaded = TrySetUILanguageById(_defaultUILanguageId);
         }
 
-        // Shipped files under Resources/Languages/<guid> are the last resort. These calls can set
-        // the current language, but the return value still reports only whether cached data was
-        // used.
+        // Shipped files under Resources/Languages/<guid> are the last resort, tried in the same
+        // order; the return value then reports whether one of them set the language.
         if (!localHasBeenLoaded)
         {
-            TrySetUILanguageFromShippedData(_currentDesiredUILanguageId);
+            localHasBeenLoaded = TrySetUILanguageFromShippedData(_currentDesiredUILanguageId);
         }
 
         if (!localHasBeenLoaded)
         {
-            TrySetUILanguageFromShippedData(GetDeviceUILanguageId());
+            localHasBeenLoaded = TrySetUILanguageFromShippedData(GetDeviceUILanguageId());
         }
 
         if (!localHasBeenLoaded)
         {
-            TrySetUILanguageFromShippedData(_defaultUILanguageId);
+            localHasBeenLoaded = TrySetUILanguageFromShippedData(_defaultUILanguageId);
         }
 
         return localHasBeenLoaded;
@@ -469,10 +468,10 @@ public class LanguageManager : DataManager<LanguageManager>
         Language desiredLanguage = _languageHandler.Data.Find(x => x.Id == languageId && x.Dictionary != null && x.Dictionary.Count > 0);
         if (desiredLanguage != null)
         {
-            // This is the difference in day of year between today (UTC) and the question date. For
+            // This is the difference in days between today (UTC) and the question date. For
             // example, today as day 45 and a date on day 43 gives 2, which falls in the weekday
             // range.
-            int diut = DateTime.UtcNow.Date.DayOfYear - date.Date.DayOfYear;
+            int diut = (DateTime.UtcNow.Date - date.Date).Days;
             int un = (int)DateTime.Now.DayOfWeek;
             // DayOfWeek counts Sunday as 0. This remaps it so Monday is 1 and Sunday is 7.
             if (un == 0) un = 7; // Change to have Monday = 1, and sunday = 7
@@ -548,7 +547,9 @@ public class LanguageManager : DataManager<LanguageManager>
                 }
             }
 
-            LanguageProxy.RequestMissingStringOnClient(key, languageId, navigationState).ContinueWith((Task<KeyValuePair<string, string>> t) =>
+            // The reply is handled on the main thread, which also reads and records these lists.
+            var threads = Singleton<ThreadManager>.Instance;
+            LanguageProxy.RequestMissingStringOnClient(key, languageId, navigationState).ContinueWith((Task<KeyValuePair<string, string>> t) => threads.RunOnMainThread(() =>
             {
                 // A failed report is queued for retry only once per key.
                 if (t.Exception != null && _keysThatCouldNotBeUploaded.Exists(x => x.Key == key) == false)
@@ -557,7 +558,7 @@ public class LanguageManager : DataManager<LanguageManager>
                 }
                 // A default pair (null key and value) means the server returned no text, so the
                 // dictionary is left alone.
-                if (new KeyValuePair<string, string>().Equals(t.Result) == false)
+                if (t.Exception == null && new KeyValuePair<string, string>().Equals(t.Result) == false)
                 {
                     Language lang = _languageHandler.Data.Find(x => x.Id == languageId);
                     if (lang.Dictionary.ContainsKey(t.Result.Key) == false)
@@ -569,7 +570,7 @@ public class LanguageManager : DataManager<LanguageManager>
 
                     UpdateLocalListOfExistingLanguageStrings(key);
                 }
-            });
+            }));
         }
     }
 

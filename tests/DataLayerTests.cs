@@ -143,6 +143,21 @@ public class DataLayerTests
     }
 
     [Fact]
+    public void QuestionDate_IsNamedFromTheDaysBetween_NotTheDayOfYear()
+    {
+        var yesterday = DateTime.UtcNow.Date.AddDays(-1);
+        string recent = null, yearOld = null;
+        Engine.Run(() =>
+        {
+            recent = LanguageManager.Instance.ProcessQuestionDatetimes("[" + yesterday.ToString("dd-MM-yyyy") + ",S]", MatchDriver.English);
+            yearOld = LanguageManager.Instance.ProcessQuestionDatetimes("[" + yesterday.AddYears(-1).ToString("dd-MM-yyyy") + ",S]", MatchDriver.English);
+        });
+        Assert.Equal("Yesterday", recent);
+        // A year and a day back is no day of this week: no yesterday or weekday text.
+        Assert.Equal(string.Empty, yearOld);
+    }
+
+    [Fact]
     public void FailedServerCall_ReachesTheCallbackAsAFailure()
     {
         // The server setting points at a port where nothing listens while the call is made.
