@@ -263,8 +263,8 @@ public abstract class BaseDataHandler<T> : IDataHandler
 	{
 		// The in-memory value and the "_lastRefresh" entry in storage are set together, so after a
 		// restart the stored time is read back.
-		_lastTimeRefreshed = DateTime.Now;
-		if (!string.IsNullOrEmpty(_localStorageKey)) StorageManager.Save(_localStorageKey + "_lastRefresh", DateTime.Now);
+		_lastTimeRefreshed = DateTime.UtcNow;
+		if (!string.IsNullOrEmpty(_localStorageKey)) StorageManager.Save(_localStorageKey + "_lastRefresh", DateTime.UtcNow);
 	}
 
 	internal DateTime GetLastTimeRefreshed()

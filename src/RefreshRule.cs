@@ -26,14 +26,14 @@ public class RefreshRule
         get { return OnClosed > TimeSpan.Zero; }
     }
 
-    // The handlers store their last refresh as local time.
+    // The handlers store their last refresh as UTC time.
     public bool ShouldRefreshContinuous(DateTime lastRefresh)
     {
-        return UseRefreshContinuous && DateTime.Now - lastRefresh >= Continuous;
+        return UseRefreshContinuous && DateTime.UtcNow - lastRefresh >= Continuous;
     }
 
     public bool ShouldRefreshOnAppOpen(TimeSpan closedTime, DateTime lastRefresh)
     {
-        return UseRefresOnClosed && (closedTime >= OnClosed || DateTime.Now - lastRefresh >= OnClosed);
+        return UseRefresOnClosed && (closedTime >= OnClosed || DateTime.UtcNow - lastRefresh >= OnClosed);
     }
 }
