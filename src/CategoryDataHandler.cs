@@ -38,17 +38,17 @@ public class CategoryDataHandler : VersionControlledDataList<Category>
 		{
 			if (success)
 			{
-				if (!IsNewDataAvailable)
+				lock (_internalDataLock)
 				{
-					lock (_internalDataLock)
+					if (!IsNewDataAvailable)
 					{
 						// Pending data is kept when present so earlier unapplied changes are
 						// merged rather than lost.
 						_newData = new List<Category>(Data);
 					}
-				}
 
-				_newData = MergeData(result.ToList(), _newData);
+					_newData = MergeData(result.ToList(), _newData);
+				}
 
 				OnMainThread(() =>
 				{
@@ -91,9 +91,8 @@ public class CategoryDataHandler : VersionControlledDataList<Category>
 			}
 			else
 			{
-				// On failure returnAction is called on the task's thread, not moved to the main
-				// thread.
-				returnAction(null);
+				// On failure returnAction is called on the main thread too, with null.
+				OnMainThread(() => returnAction(null));
 			}
 		});
 	}
@@ -181,9 +180,9 @@ public class CategoryDataHandler : VersionControlledDataList<Category>
 			{
 				OnMainThread(() =>
 				{
-					// Reports true even when no category was found; callers must check the
-					// category for null.
-					returnAction(catUsed, true);
+					// Reports whether the server answered; when it did but no category was found,
+					// the category is null.
+					returnAction(catUsed, success);
 				});
 			}
 
@@ -251,17 +250,17 @@ public class CategoryDataHandler : VersionControlledDataList<Category>
 		{
 			if (success)
 			{
-				if (!IsNewDataAvailable)
+				lock (_internalDataLock)
 				{
-					lock (_internalDataLock)
+					if (!IsNewDataAvailable)
 					{
 						_newData = new List<Category>(Data);
 					}
-				}
 
-				_newData = MergeData(result.ToList(), _newData);
-				// Removal runs after the merge, so a language in both lists ends up removed.
-				_newData = _newData.FindAll(x => !languageIdsToRemove.Contains(x.LanguageId));
+					_newData = MergeData(result.ToList(), _newData);
+					// Removal runs after the merge, so a language in both lists ends up removed.
+					_newData = _newData.FindAll(x => !languageIdsToRemove.Contains(x.LanguageId));
+				}
 
 				OnMainThread(() =>
 				{

@@ -13,7 +13,7 @@ class ImageProxy : MonoBehaviour
     public static WWW UploadImage(byte[] bytes, ImageManager.ImgSize size, Guid userId)
     {
         var form = new WWWForm();
-        form.AddField("size", 128);
+        form.AddField("size", (int)size);
         form.AddField("filename",  userId.ToString() +(int) size + ".jpg");
         form.AddField("file",  Convert.ToBase64String(bytes));
         // Posts straight to BaseUrl + "/image/upload" instead of going through WWWFactory.

@@ -218,6 +218,11 @@ public class UserDataHandler : BaseDataHandler<User>
             {
                 SetPlayerUpdate(result);
             }
+            else
+            {
+                if (errorCallback != null)
+                    errorCallback();
+            }
         });
     }
 
@@ -237,6 +242,11 @@ public class UserDataHandler : BaseDataHandler<User>
             if (success)
             {
                 SetPlayerUpdate(result);
+            }
+            else
+            {
+                if (errorCallback != null)
+                    errorCallback();
             }
         });
     }
