@@ -80,7 +80,7 @@ public class NotificationItemUI : MonoBehaviour
                 Singleton<ImageManager>.Instance.GetImageStaqndard(item.ProfileImageUrlFull, ImageSetting.IsProfileImage, ProfileImage);
             }
             // This is null when the sender is not in the friend list. ClickProfile guards against
-            // that; the friend-request accept and reject handlers do not.
+            // that; the friend-request accept and reject handlers use friendId instead.
             associatedFriend = Singleton<FriendManager>.Instance.Friendsx.FirstOrDefault(x => x.FriendId == item.SenderId);
             OnlineDot.gameObject.SetActive(_item.TimeOfCreation.ToUniversalTime() > _lastReview.ToUniversalTime());
 
@@ -230,7 +230,7 @@ public class NotificationItemUI : MonoBehaviour
 			case NotificationItem.NotificationItemType.FriendRequest:
 				// item is only marked Accept, saved and redrawn when the server reports success.
 				// On failure the buttons stay as they are.
-				Singleton<FriendManager>.Instance.AcceptFriendRequest(associatedFriend.FriendId, delegate (bool success)
+				Singleton<FriendManager>.Instance.AcceptFriendRequest(friendId, delegate (bool success)
 				{
 					if (success)
 					{
@@ -276,7 +276,7 @@ public class NotificationItemUI : MonoBehaviour
 		switch (item.Type)
 		{
 			case NotificationItem.NotificationItemType.FriendRequest:
-                Singleton<FriendManager>.Instance.RejectFriendRequest(associatedFriend.FriendId, delegate (bool success)
+                Singleton<FriendManager>.Instance.RejectFriendRequest(friendId, delegate (bool success)
                 {
                     if (success)
                     {

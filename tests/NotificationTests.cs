@@ -57,6 +57,37 @@ public class NotificationTests
     }
 
     [Fact]
+    public void RequestsFromSendersNotInTheFriendList_AreAcceptedAndRejectedFromTheirRows()
+    {
+        // Requests the server holds that came while no push reached the device: the friend list
+        // fetched earlier has neither sender.
+        User accepted, rejected;
+        _fixture.NewPlayer("Fay", out accepted);
+        _fixture.NewPlayer("Gus", out rejected);
+        lock (Store)
+        {
+            foreach (var sender in new[] { accepted, rejected })
+            {
+                Store.FriendRequests.Add(new[] { sender.Id, UserManager.MyUserId });
+                Store.Notify(Store.UserById(UserManager.MyUserId), sender, NotificationItem.NotificationItemType.FriendRequest, "NOTIFICATION_FRIEND_REQUEST", sender.Id.ToString(), sender.FullName);
+            }
+        }
+        _fixture.Host.Execute("tap FooterElementNotifications.OnClick");
+        Assert.True(_fixture.Host.RunUntil(() => Rows().Exists(x => x.Message.text.Contains(rejected.FullName))));
+        Assert.DoesNotContain(FriendManager.Instance.Friendsx, x => x.FriendId == accepted.Id || x.FriendId == rejected.Id);
+
+        _fixture.Host.Execute("tap NotificationItemUI[" + Rows().FindIndex(x => x.Message.text.Contains(accepted.FullName)) + "].ClickActionLeft");
+        _fixture.Host.Execute("tap NotificationItemUI[" + Rows().FindIndex(x => x.Message.text.Contains(rejected.FullName)) + "].ClickActionRight");
+        Assert.True(_fixture.Host.RunUntil(() => Rows().Count(x => x.ActionTakenContent.activeSelf && (x.Message.text.Contains(accepted.FullName) || x.Message.text.Contains(rejected.FullName))) == 2));
+        lock (Store)
+        {
+            Assert.True(Store.AreFriends(accepted.Id, UserManager.MyUserId));
+            Assert.False(Store.AreFriends(rejected.Id, UserManager.MyUserId));
+            Assert.DoesNotContain(Store.FriendRequests, x => x[0] == accepted.Id || x[0] == rejected.Id);
+        }
+    }
+
+    [Fact]
     public void ALocalNotification_ReachesTheReceiverWithItsDataWhenItsTimeComes_AndACancelledOneDoesNot()
     {
         var manager = NotificationItemManager.Instance;
