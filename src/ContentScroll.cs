@@ -127,9 +127,9 @@ public class ContentScroll : ScrollRect
                 }
             }
 
-            // The same check at the far end. Index 1 + Count - Max is the last start index, e.g.
-            // 50 items and 20 rows give 31.
-            if (currentStartIndex == _contentList.Count - MaxNumberOfElementsUsed + 1)
+            // The same check at the far end. Index 1 + Count - rows is the last start index, e.g.
+            // 50 items and 20 rows give 31, and 8 items in 8 rows give 1.
+            if (currentStartIndex == _contentList.Count - ScrollerObjectsList.Count + 1)
             {
                 if (_botMarginLayoutElement.minHeight > 0)
                 {
@@ -310,7 +310,7 @@ public class ContentScroll : ScrollRect
             var newObject = createNewObject(_contentList[i + currentStartIndex - 1].GetPrefab(), i + 1);
             newObject.transform.SetSiblingIndex(i + 1);
 
-            _contentList[i + currentStartIndex - 1].CallUpdate(newObject, i);
+            _contentList[i + currentStartIndex - 1].CallUpdate(newObject, i + currentStartIndex - 1);
             ScrollerObjectsList.Add(newObject);
         }
 

@@ -42,6 +42,10 @@ public class CardTests
         Assert.Equal("PREMIER LEAGUE NAME HUNTER", cards[8].HeaderAlternative.text);
         // The newest news item in the user's language.
         Assert.Equal("NAME HUNTER IS HERE", cards[10].GetComponentInChildren<AppNewsCardOverlay>().NewsHeader.text);
+
+        // Fewer cards than the list has rows: no empty space to scroll into after the last card.
+        var list = NavigationManager.Instance.GetView(Views.ScrollerProfile).GetComponentInChildren<ContentScroll>();
+        Assert.Equal(0f, list.content.Find("BotMargin").GetComponent<UnityEngine.UI.LayoutElement>().minHeight);
     }
 
     [Fact]
