@@ -116,6 +116,15 @@ public class ScrollRectExstention : MonoBehaviour
         ObjectsList.ForEach(child => Destroy(child));
 
         ObjectsList.Clear();
+
+        // The next Initiate builds its own margin, starts at the first item and takes the pool
+        // size requested before the last Initiate capped it.
+        if (topMargin != null)
+        {
+            Destroy(topMargin);
+            currentStartIndex = 1;
+            ObjectsInScroller = initialObjectsInScroller;
+        }
     }
 
     /// <summary>
