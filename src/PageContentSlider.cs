@@ -207,7 +207,7 @@ public class PageContentSlider : MonoBehaviour
 
 	/// <summary>
 	/// IMAGE PREVIEW in background, overriding a previous SetColor.
-	/// Does not affect the the background gradient.
+	/// Hides the background gradient only when there is no image.
 	/// </summary>
 	public void Init(string backgroundImageURL, ImageManager.ImgType imageType, CanAdjustPosition canScrollAction = null)
 	{
@@ -219,7 +219,7 @@ public class PageContentSlider : MonoBehaviour
 		// Without a RawImage the divider color is only used to tint the gradient.
 		Init(hasBackgroundImage ? BackgroundImage.color : Singleton<ColorManager>.Instance.GetColor(ThinkColorType.Divider), backgroundImageURL, imageType, canScrollAction);
 
-		if (hasBackgroundGradient)
+		if (hasBackgroundGradient && backgroundImageURL == string.Empty)
 		{
 			Color bggc = _bgEndColor;
 			bggc.a = 0f;
@@ -396,7 +396,8 @@ public class PageContentSlider : MonoBehaviour
 	/// </summary>
 	public void UpdateColor(Color newcolor)
 	{
-		if (!hasBackgroundImage)
+		// An end alpha of 0 is what Init leaves when no image was given.
+		if (!hasBackgroundImage || _bgEndColor.a == 0f)
 		{
 			_bgEndColor = newcolor;
 			_bgEndColor.a = 0f;
@@ -478,8 +479,9 @@ public class PageContentSlider : MonoBehaviour
 			return;
 		}
 
-		// Scrolling is tracked when the scroller has no delegate or its delegate allows it.
-		if ((_activeScroller != null && _activeScroller.ShouldUpdateDel == null) || _activeScroller.ShouldUpdateDel())
+		// Scrolling is tracked when the slider's own delegate allows it and the scroller has no
+		// delegate or its delegate allows it.
+		if ((ShouldUpdateDel == null || ShouldUpdateDel()) && ((_activeScroller != null && _activeScroller.ShouldUpdateDel == null) || _activeScroller.ShouldUpdateDel()))
 		{
 			float yPos_activeContent = _activeScroller.ContentParent.anchoredPosition.y;
 

@@ -54,7 +54,9 @@ public class PageLoadOverlay : MonoBehaviour
             LoaderCanvas.alpha = fadeIn == true ? Mathf.Lerp(0, 1, timer / fadeTime) : Mathf.Lerp(1, 0, timer / fadeTime);
             yield return false;
         }
-        gameObject.SetActive(false);
+        // A fade-in leaves the loader showing; only a fade-out hides it.
+        if (!fadeIn)
+            gameObject.SetActive(false);
     }
 
 }
