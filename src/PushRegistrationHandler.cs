@@ -66,21 +66,24 @@ public class PushRegistrationHandler
         {
             Debug.LogWarning("Updating device with pelbenix server");
 
-            // The server call is not awaited and its failure is not reported, yet the flag below
-            // is set right away.
+            // Blocks further uploads for repeated success callbacks until Register,
+            // RegisterForRemotePush or Clear resets the flag. It is set before the call, which is
+            // not awaited; a failed or refused call clears it again so the next success callback
+            // sends the id.
+            _didSendRegistrationToServer = true;
             NotificationProxy.RegisterDevice(registrationID, Singleton<AppStateManager>.Instance.InstallId, SystemInfo.operatingSystem).ContinueWith(
                 (t) =>
                 {
                     Debug.LogWarning("Got RegisterPushDevice response");
-                    if (t.Exception == null)
+                    if (t.Status == System.Threading.Tasks.TaskStatus.RanToCompletion)
                     {
                         Debug.LogWarning("Result: " + t.Result);
                     }
-                }, System.Threading.Tasks.TaskContinuationOptions.OnlyOnRanToCompletion);
-
-            // Blocks further uploads for repeated success callbacks until Register,
-            // RegisterForRemotePush or Clear resets the flag.
-            _didSendRegistrationToServer = true;
+                    if (t.Status != System.Threading.Tasks.TaskStatus.RanToCompletion || !t.Result)
+                    {
+                        _didSendRegistrationToServer = false;
+                    }
+                });
         }
     }
 
