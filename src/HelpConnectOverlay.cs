@@ -46,6 +46,7 @@ public class HelpConnectOverlay : MonoBehaviour {
 		// Every opening starts on the signup screen with empty fields, whatever state the last
 		// session left.
 		SwapScreen(1);
+		_showingLoader = false;
 		Email.Text = string.Empty;
 		Password.Text = string.Empty;
 		ConfirmPassword.Text = string.Empty;

@@ -23,9 +23,10 @@ public class LoadingAnimatorIndeterminate : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Started by pressing the M key; each press starts another endless loop on the same rects.
+        // Started by pressing the M key; each press restarts the one endless loop on the rects.
         if (Input.GetKeyDown("m"))
         {
+            StopAllCoroutines();
             StartCoroutine(Animate());
         }
     }

@@ -46,6 +46,7 @@ public class LongTabButton : Button, IDragHandler
     public override void OnPointerDown(PointerEventData eventData)
     {
 		// The reference is kept so pointer up or a drag can stop this exact coroutine.
+		StopLongTab();
 		_longTabCo = LongTab();
 		StartCoroutine(_longTabCo);
 		base.OnPointerDown(eventData);
