@@ -69,14 +69,13 @@ public class MiniGameHighscoreComponent : MonoBehaviour
         }
 
         int cardIndex = 0;
-        // A higher stored highscore shows "not your best". An equal one is treated as a new
-        // highscore, which fits the stored value already holding this score. When the score is
-        // higher, no card is shown.
-        if (minigameHighscore > currentScore)
+        // The highscore was read before this score was stored: a higher or equal one shows "not
+        // your best", a lower one makes this score the new highscore.
+        if (minigameHighscore >= currentScore)
         {
             HighscoreCards[cardIndex++].Init(MiniGameHighscoreCard.CardType.notyourbest, minigameHighscore);
         }
-        if (minigameHighscore == currentScore)
+        if (minigameHighscore < currentScore)
         {
             HighscoreCards[cardIndex++].Init(MiniGameHighscoreCard.CardType.newhighscore, minigameHighscore);
         }

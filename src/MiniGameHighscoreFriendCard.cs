@@ -134,7 +134,7 @@ public class MiniGameHighscoreFriendCard : MonoBehaviour
             // page can still open.
             var friend = new Think.Data.Models.Friend()
             {
-                FriendId = _currentScore.UserId,
+                FriendId = userId,
                 State = FriendState.STRANGER
             };
             PageController.Instance.ShowProfilePage(friend);

@@ -97,16 +97,16 @@ public class MiniGameHighscoreManager : DataManager<MiniGameHighscoreManager>
 
     public int GetCurrentRankingForMinigame(Guid minigameId, Guid userId)
     {
-        // Scores of zero or below are left out, and weeks are not filtered here.
-        var tempHighscores = Highscores.FindAll(x => x.MiniGameId == minigameId && x.Score > 0);
+        // Scores of zero or below are left out, and so are last week's.
+        var tempHighscores = Highscores.FindAll(x => x.MiniGameId == minigameId && x.Score > 0 && x.CurrentWeek);
 
         // With no scores yet, any user counts as first.
         if (tempHighscores.Count == 0)
             return 1;
 
-        // Sorted ascending, so the lowest score gets rank 1; for scores 10, 30 and 50 the 50 is
-        // rank 3. A user without a score gets -1.
-        tempHighscores = tempHighscores.OrderBy(x => x.Score).ToList();
+        // Sorted descending, so the highest score gets rank 1; for scores 10, 30 and 50 the 50 is
+        // rank 1. A user without a score gets -1.
+        tempHighscores = tempHighscores.OrderByDescending(x => x.Score).ToList();
         
         var hs = tempHighscores.Find(x => x.UserId == userId);
 

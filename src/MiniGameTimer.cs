@@ -57,10 +57,9 @@ public class MiniGameTimer : MonoBehaviour
 			else
 			{
 				double pauseDuration = (DateTime.UtcNow - _pauseTime.ToUniversalTime()).TotalSeconds;
-				// Background time is subtracted from what is left, then clamped to 0..60 whatever
-				// timeToRun was. With 10s left and a 25s pause the result is 0, and the loop ends
-				// on its next frame.
-				_timeLeft = Mathf.Clamp(_timeLeft - (float)pauseDuration, 0.0f, 60f);
+				// Background time is subtracted from what is left, then clamped to 0..timeToRun. With
+				// 10s left and a 25s pause the result is 0, and the loop ends on its next frame.
+				_timeLeft = Mathf.Clamp(_timeLeft - (float)pauseDuration, 0.0f, _timeToRun);
 			}
 		}
 	}

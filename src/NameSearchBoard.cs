@@ -86,8 +86,7 @@ public class NameSearchBoard : MonoBehaviour
 
   /// <summary>
   /// Returns how many words are still unfound after setup. The board is filled by
-  /// WordBoardGenerator with a fixed 7 by 11 size, so width times height must cover that many tiles
-  /// or the index lookups run past LettersOld.
+  /// WordBoardGenerator at the given width and height.
   /// </summary>
   public int Init(string[] correctCombos, System.Action<int> _whenWordFound, System.Action _whenDone, int width = 6, int height = 7, int heightAdjust = -75)
   {
@@ -139,7 +138,7 @@ public class NameSearchBoard : MonoBehaviour
     for (int i = 0; i < correctCombos.Length; i++)
       __words.Add(new Word(correctCombos[i].ToUpper()));
 
-    WordBoardEntry[,] entries = WordBoardGenerator.GetBoard(correctCombos.ToList(), 7, 11);
+    WordBoardEntry[,] entries = WordBoardGenerator.GetBoard(correctCombos.ToList(), width, height);
 
     for (int x = 0; x < entries.GetLength(0); x++)
     {

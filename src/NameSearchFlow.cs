@@ -95,6 +95,13 @@ public class NameSearchFlow : MonoBehaviour, IMiniGameFlowComponent
       Board = board.GetComponent<NameSearchBoard>();
     }
 
+    // With no questions there is no board to play: the game ends.
+    if (context.SortedQuestions.Count == 0)
+    {
+      endAction(false);
+      return;
+    }
+
     StartCoroutine(RunGame());
   }
 
@@ -241,8 +248,8 @@ public class NameSearchFlow : MonoBehaviour, IMiniGameFlowComponent
   Think.Data.Models.QuestionBoolean GetNextQuestion()
   {
     int index = _questionIndex;
-    // Wraps around so questions repeat when the list runs out; an empty list never leaves this
-    // loop.
+    // Wraps around so questions repeat when the list runs out; Begin ends a game whose list is
+    // empty before it gets here.
     while (index >= _context.SortedQuestions.Count)
       index -= _context.SortedQuestions.Count;
     _questionIndex++;

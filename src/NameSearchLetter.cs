@@ -115,6 +115,8 @@ public class NameSearchLetter : MonoBehaviour
     {
       background.gameObject.SetActive(visible);
       text.gameObject.SetActive(visible);
+      if (visible)
+        Content.localScale = Vector3.one;
     }
     else
     {

@@ -29,6 +29,8 @@ public class PostGameCards : MonoBehaviour, IMiniGameUIComponent {
     public void Initialize(Think.Data.Models.MiniGame game, MiniGameContext context) {
         _context = context;
         _game = game;
+        // Read as each round starts, before the round's score is stored.
+        minigameHighscore = Singleton<MiniGameHighscoreManager>.Instance.GetHighscoreForMinigame(_game.Id);
     }
 
     public void ResetAll() {
@@ -40,12 +42,11 @@ public class PostGameCards : MonoBehaviour, IMiniGameUIComponent {
     }
 
     /// <summary>
-    /// Captures the stored highscore and this round's score once per showing. The share action and
-    /// the card choice both read these values.
+    /// Captures this round's score once per showing. The share action and the card choice both
+    /// read it and the highscore stored before the round.
     /// </summary>
     public void StartAnimating(Action whenDone) {
         Show();
-        minigameHighscore = Singleton<MiniGameHighscoreManager>.Instance.GetHighscoreForMinigame(_game.Id);
         currentScore = _context.GameScore;
         StartCoroutine(AnimateAll(whenDone));
     }
@@ -67,15 +68,15 @@ public class PostGameCards : MonoBehaviour, IMiniGameUIComponent {
             HighscoreCards[i].SetEnabled(false);
             HighscoreCards[i].SetShouldBeShown(false);
         }
-        // At most one card is set up. "Not your best" is used when the stored highscore is above
-        // the round's score, and "new highscore" when the two are equal.
+        // One card is set up. "Not your best" is used when the highscore from before the round is
+        // not below the round's score, and "new highscore" when it is.
         int cardIndex = 0;
         //maybe not your best
-        if (minigameHighscore > currentScore) {
+        if (minigameHighscore >= currentScore) {
             HighscoreCards[cardIndex++].Init(MiniGameHighscoreCard.CardType.notyourbest, minigameHighscore, ShareClick);
         }
         //maybe general highscore
-        if (minigameHighscore == currentScore) {
+        if (minigameHighscore < currentScore) {
             HighscoreCards[cardIndex++].Init(MiniGameHighscoreCard.CardType.newhighscore, minigameHighscore, ShareClick);
         }
         for (int i = 0; i < HighscoreCards.Length; i++) {

@@ -10,8 +10,8 @@ using static GameFixture;
 
 /// <summary>
 /// Mini games (issue 11): the entry page with the weekly highscores and the challenges, a
-/// name-search round to game over, the personal best, a challenge after a round, try again or
-/// leave, and a game without questions.
+/// name-search round to game over, the personal best and the rank, a challenge after a round, try
+/// again or leave, the board's tiles and own size, and a game without questions.
 /// </summary>
 [Collection("game")]
 public class MiniGameTests
@@ -19,6 +19,7 @@ public class MiniGameTests
     static readonly Guid PremierLeague = new Guid("92ddf7d3-faea-43f3-abaa-ec604a2fe873");
     static readonly Guid WorldCup = new Guid("5cba7003-8736-560f-9e87-42d75b098cd1");
     static readonly Guid Merseyside = new Guid("5343576c-7db4-58c0-864d-dcd5b7ad1d45");
+    static readonly Guid Anna = new Guid("0a41e885-1837-53c1-9bce-f8f90bb6b5b3");
 
     readonly GameFixture _fixture;
 
@@ -159,6 +160,19 @@ public class MiniGameTests
         Assert.Equal("BEN WALKER", row.ChallengerName.text);
         Assert.Equal(LanguageManager.Instance.GetString("__YOU").ToUpper(), row.ReceiverName.text);
         Assert.True(row.StartQuizButton.activeSelf);
+
+        // Ben's card set up again, in the long form, for a player who is no friend: a tap opens
+        // that player's profile.
+        User stranger;
+        _fixture.NewPlayer("Erin", out stranger);
+        var card = UnityEngine.Object.FindObjectsOfType<MiniGameHighscoreFriendCard>().First(x => x.gameObject.activeInHierarchy);
+        Engine.Run(() =>
+        {
+            card.Init(stranger.Id, WorldCup, 0, stranger.FullName, "1.", false, stranger.ImageUrl, Color.white, "1", true, false);
+            card.OnClick();
+        });
+        var profile = (UserPage)PageController.Instance.currentPage;
+        Assert.True(_fixture.Host.RunUntil(() => profile.Header.text == stranger.FullName));
     }
 
     [Fact]
@@ -215,6 +229,13 @@ public class MiniGameTests
         Assert.Equal(sentBefore + 1, sent());
         var ranking = JsonConvert.DeserializeObject<List<MiniGameHighscore>>(_fixture.Post("ben-token", "minigamehighscores/GetHighscoresFromWeek", new { miniGameId = Merseyside, week = 0 }));
         Assert.Equal(best + 100, ranking.Single(x => x.UserId == UserManager.MyUserId).Score);
+
+        // Ben below the user this week and Anna above last week: the user ranks first this week.
+        _fixture.Post("ben-token", "minigamehighscores/SetHighscore", new { miniGameId = Merseyside, score = 1 });
+        lock (Store) Store.Scores.Add(new MiniGameHighscore { MiniGameId = Merseyside, UserId = Anna, Score = best + 1000, MadeOn = DateTime.UtcNow.AddDays(-7) });
+        Engine.Run(() => MiniGameHighscoreManager.Instance.ForceRefreshData());
+        Assert.True(_fixture.Host.RunUntil(() => MiniGameHighscoreManager.Instance.Highscores.Exists(x => x.MiniGameId == Merseyside && x.UserId == Anna)));
+        Assert.Equal(1, MiniGameHighscoreManager.Instance.GetCurrentRankingForMinigame(Merseyside));
     }
 
     [Fact]
@@ -252,7 +273,7 @@ public class MiniGameTests
         var card = EndOfRound(controller, 1, 0);
         Assert.Equal(language.GetString("MINIGAME_SCORECARD_NEW_HIGHSCORE_HEADER").ToUpper(), card.Header.text);
 
-        for (var i = 0; i < 2; i++)
+        for (var i = 0; i < 3; i++)
         {
             var last = Active<NameSearchBoard>().WhenWordFound;
             Engine.Run(() => controller.PostGameStandardButtons.TryAgainClick());
@@ -264,8 +285,8 @@ public class MiniGameTests
             var question = controller.Context.SortedQuestions[0];
             Assert.Equal(question.Content, Active<NameSearchFlow>().Descriptiontext.text);
             Assert.Contains(question.Correct.Split(','), name => Place(tiles, name) != null);
-            // Nothing found: below the best of 110.
-            card = EndOfRound(controller, 0);
+            // Nothing found: below the best of 110; the third time 1 name on board 1, a tie with it.
+            card = EndOfRound(controller, i < 2 ? new[] { 0 } : new[] { 1, 0 });
             Assert.Equal(language.GetString("MINIGAME_SCORECARD_NOT_BEST_HEADER").ToUpper(), card.Header.text);
             Assert.Equal(language.GetString("MINIGAME_SCORECARD_NOT_BEST").Replace("{score}", "110"), card.SubText.text);
         }
@@ -274,6 +295,31 @@ public class MiniGameTests
         Assert.True(_fixture.Host.RunUntil(() => controller == null));
         Assert.False(MiniGameManager.IsPlaying);
         Assert.Same(page, PageController.Instance.currentPage);
+    }
+
+    [Fact]
+    public void TheBoard_ShowsATileAtOnceWhole_AndSetUpAtItsDefaultSizeHoldsTheNames()
+    {
+        var controller = Play(OpenPage(PremierLeague));
+        var board = NextBoard(null);
+        _fixture.Host.RunFrames(1.5f);
+
+        // A tile hidden with its animation, then shown at once.
+        var tile = board.LettersOld[0];
+        Engine.Run(() => tile.SetVisible(false));
+        _fixture.Host.RunFrames(0.5f);
+        Engine.Run(() => tile.SetVisible(true, true));
+        Assert.Equal(Vector3.one, tile.Content.localScale);
+
+        // Init's own size, 6 by 7.
+        var names = new[] { "SAKA", "RICE" };
+        var count = -1;
+        Engine.Run(() => count = board.Init(names, null, null));
+        Assert.Equal(2, count);
+        var tiles = board.LettersOld.ToDictionary(x => ((int)x.BoardPosition.x, (int)x.BoardPosition.y));
+        Assert.Equal(42, tiles.Count);
+        Assert.All(names, name => Assert.NotNull(Place(tiles, name)));
+        Engine.Run(() => controller.CloseButton.CloseClick());
     }
 
     /// <summary>A new mini game in the server's store: a copy of the given one with an id of its
