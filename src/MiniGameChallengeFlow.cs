@@ -69,7 +69,9 @@ public class MiniGameChallengeFlow : MonoBehaviour, IMiniGameFlowComponent
         InternalHeaderObject.SetActive(false);
         _context = context;
         _game = game;
-        // Starts the scroller with an empty list so nothing stale shows while challenges load.
+        // Starts the scroller and the send list empty so nothing stale shows or is sent while
+        // challenges load.
+        _currentDisplayObjects = new List<MiniGameChallengeSelectorObject>();
         Scroller.Initialize(SetChallengeElementAction, new List<MiniGameChallengeSelectorObject>(), ChallengeSelectorPrefab, false, 0, true);
         Singleton<MiniGameChallengeManager>.Instance.GetAllChallengesForMiniGame(game.Id, delegate(List<MiniGameChallenge> allChallenges) {
             var friends = FriendManager.Instance.Friendsx;

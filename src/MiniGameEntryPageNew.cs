@@ -134,6 +134,8 @@ public class MiniGameEntryPageNew : Page
 
 
 		Singleton<MiniGameManager>.Instance.GetMiniGame(minigameId, (game) => {
+			if (game == null)
+				LoadOverlay.Hide();
 			if(game != null && game.Id == minigameId)
 			{
 				LoadOverlay.Hide();
@@ -272,7 +274,7 @@ public class MiniGameEntryPageNew : Page
         }
 
         System.Globalization.CultureInfo otherlocale = new System.Globalization.CultureInfo("en-GB");
-		return date.ToString("MMMM, d").ToUpper();
+		return date.ToString("MMMM, d", otherlocale).ToUpper();
 	}
 
 	void SetHighscoreList()
@@ -281,11 +283,15 @@ public class MiniGameEntryPageNew : Page
 		List<MiniGameHighscore> list = new List<MiniGameHighscore>();
 		LastWeekScroller.Initialize(SetHighscoreElementAction, list.Distinct(), HighscorePrefab, false, (int)contentslider.ScrollerEndPoint);
 
-		Singleton<MiniGameHighscoreManager>.Instance.GetHighscoresForMiniGameForWeek(_miniGame.Id, _currentHighscoreWeek, (scores) =>
+		int week = _currentHighscoreWeek;
+		Singleton<MiniGameHighscoreManager>.Instance.GetHighscoresForMiniGameForWeek(_miniGame.Id, week, (scores) =>
 		{
+			// A reply for a week the user has since left is dropped.
+			if (week != _currentHighscoreWeek)
+				return;
 			if(scores.Count == 0)
 			{
-				SetNoContentStringHighscore(_currentHighscoreWeek == 0 ? Singleton<LanguageManager>.Instance.GetString("HIGHSCORES_THIS_NONE").ToUpper() : Singleton<LanguageManager>.Instance.GetString("HIGHSCORES_LAST_NONE").ToUpper());
+				SetNoContentStringHighscore(week == 0 ? Singleton<LanguageManager>.Instance.GetString("HIGHSCORES_THIS_NONE").ToUpper() : Singleton<LanguageManager>.Instance.GetString("HIGHSCORES_LAST_NONE").ToUpper());
 			}
 		    scores = scores.OrderByDescending(x => x.Score).ToList();
 			LastWeekScroller.Initialize(SetHighscoreElementAction, scores, HighscorePrefab, false, (int)contentslider.ScrollerEndPoint);

@@ -72,8 +72,7 @@ public class MiniGameGameOverComponent : MonoBehaviour
     public void FadeOut(float fadeTime, Action _whenDone, float delay = 0)
     {
         this.whenDone = _whenDone;
-        // The delay argument is not passed on; the fade always starts at once.
-        StartCoroutine(CR_Fade(false, fadeTime, 0f));
+        StartCoroutine(CR_Fade(false, fadeTime, delay));
     }
 
     /// <summary>

@@ -393,10 +393,13 @@ public class NameSearchBoard : MonoBehaviour
             letter.SetPressed();
           }
           else if (letter.IsInLine(_startLetter.BoardPosition))
+          {
+            // A line from the anchor replaces the path pressed before it.
+            foreach (NameSearchLetter pressed in LettersOld.Where(x => x.IsPressed && x != _startLetter))
+              pressed.Reset(false);
             letter.SetPressed();
+          }
 
-          // Pressed tiles are never cleared during a drag, so tiles marked on an earlier path stay
-          // selected when the pointer changes direction.
           if (_startLetter.BoardPosition.x == _dragLetter.BoardPosition.x)
           {
             //VERTICAL

@@ -22,8 +22,9 @@ public class NewsWheelOpponentPostGameOverlay : MonoBehaviour {
 
 	public void Show(NewsItem item, bool wasCorrect) {
 		NewsItemFriendAnswer friendAnswer = Singleton<NewsGameManager>.Instance.FriendAnswers.Find(x => x.NewsItemId == item.Id);
-		// With no friend answer the panel stays hidden and there is no result to show.
-		if (friendAnswer != null) {
+		// With no answer from a friend still in the friend list the panel stays hidden and there
+		// is no result to show.
+		if (friendAnswer != null && Singleton<FriendManager>.Instance.Friendsx.Exists(x => x.FriendId == friendAnswer.FriendId)) {
 			gameObject.SetActive(true);
 
 			// Both right or both wrong is a tie.
