@@ -125,12 +125,12 @@ public class AnswerSameTimeHandler : MonoBehaviour {
 
         // Equal times are split by one unit against the player whose UserId is not the move owner,
         // so the owner always shows as faster. Example: both 4200 with left owning the move gives
-        // left 4200, right 4199.
+        // left 4200, right 4201.
         if (cLeft == cRight) {
             if (_aLeft.UserId == moveOwnerId) {
-                cRight--;
+                cRight++;
             } else {
-                cLeft--;
+                cLeft++;
             }
         }
 

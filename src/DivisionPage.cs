@@ -56,7 +56,7 @@ public class DivisionPage : Page
         bool hasRelegation = DivisionManager.Divisions.FirstOrDefault(x => x.Index == season.Division).RelegationLimit > 0;
         bool hasPromotion = DivisionManager.Divisions.FirstOrDefault(x => x.Index == season.Division).PromotionLimit < 1000;
 
-		if (season.Points < season.WinLimit && (season.Points >= season.PromotionLimit || hasPromotion == false))
+		if (season.Points < season.WinLimit && (season.Points >= season.PromotionLimit || hasPromotion == false && season.Points >= season.RelegationLimit))
         {
             int pointsFromTitle = season.WinLimit - season.Points;
             if(pointsFromTitle == 1)

@@ -120,20 +120,20 @@ public class GettingDataFlow : MonoBehaviour, IMiniGameFlowComponent
     }
 
     /// <summary>
-    /// Orders by ascending UseCount and breaks ties at random, so questions with equal counts are
-    /// shuffled.
+    /// Orders by ascending UseCount and breaks ties by an order drawn at random for each sorter,
+    /// so questions with equal counts are shuffled.
     /// </summary>
     public class QuestionBooleanSorter : IComparer<QuestionBoolean>
     {
+        readonly int _seed = UnityEngine.Random.Range(int.MinValue, int.MaxValue);
+
         public int Compare(QuestionBoolean a, QuestionBoolean b)
         {
             if (a.UseCount > b.UseCount)
                 return 1;
             if (a.UseCount < b.UseCount)
                 return -1;
-            if (UnityEngine.Random.Range(0, 100) >= 50)
-                return 1;
-            return -1;
+            return (a.Id.GetHashCode() ^ _seed).CompareTo(b.Id.GetHashCode() ^ _seed);
         }
     }
 }

@@ -626,7 +626,7 @@ public class MatchBot : Singleton<MatchBot> {
 			yield return new WaitForSeconds(0.3f);
 		}
 
-		int _a = behaviour.GetFinalAnswer(answerRoll, _answerPercentage, new List<int>(QuestionOverlay.MyAnswer));
+		int _a = behaviour.GetFinalAnswer(answerRoll, _answerPercentage, new List<int> { QuestionOverlay.MyAnswer });
 		
 		bool answeredWithNoErrors = false;
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Think.Data.Models;
 using UnityEngine;
 using System.Linq;
+using System.Globalization;
 
 /// <summary>
 /// Bot tuning read once from the localized BOT_BEHAVIOUR string; any key that is missing or fails
@@ -60,7 +61,7 @@ public class MatchBotBehaviour
                             // TryParse writes 0 to dParse on failure, so the assignment above does
                             // not survive as a fallback; only the success branch changes the
                             // field.
-                            if (double.TryParse(keyvaluearr[1], out dParse))
+                            if (double.TryParse(keyvaluearr[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out dParse))
                             {
                                 precision = dParse;
                             }
@@ -69,7 +70,7 @@ public class MatchBotBehaviour
                     case ("correctness"):
                         {
                             dParse = correctness;
-                            if (double.TryParse(keyvaluearr[1], out dParse))
+                            if (double.TryParse(keyvaluearr[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out dParse))
                             {
                                 correctness = dParse;
                             }
@@ -78,7 +79,7 @@ public class MatchBotBehaviour
                     case ("aimspeed"):
                         {
                             dParse = aimSpeed;
-                            if (double.TryParse(keyvaluearr[1], out dParse))
+                            if (double.TryParse(keyvaluearr[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out dParse))
                             {
                                 aimSpeed = dParse;
                             }
@@ -87,7 +88,7 @@ public class MatchBotBehaviour
                     case ("answertimefactor"):
                         {
                             dParse = answerTimeFactor;
-                            if (double.TryParse(keyvaluearr[1], out dParse))
+                            if (double.TryParse(keyvaluearr[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out dParse))
                             {
                                 answerTimeFactor = dParse;
                             }
@@ -96,7 +97,7 @@ public class MatchBotBehaviour
                     case ("answertimeaddition"):
                         {
                             dParse = answerTimeAddition;
-                            if (double.TryParse(keyvaluearr[1], out dParse))
+                            if (double.TryParse(keyvaluearr[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out dParse))
                             {
                                 answerTimeAddition = dParse;
                             }
@@ -105,7 +106,7 @@ public class MatchBotBehaviour
                     case ("prefershootingtwo"):
                         {
                             dParse = preferShootingTwo;
-                            if (double.TryParse(keyvaluearr[1], out dParse))
+                            if (double.TryParse(keyvaluearr[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out dParse))
                             {
                                 preferShootingTwo = dParse;
                             }
@@ -114,7 +115,7 @@ public class MatchBotBehaviour
                     case ("prefershootingthree"):
                         {
                             dParse = preferShootingThree;
-                            if (double.TryParse(keyvaluearr[1], out dParse))
+                            if (double.TryParse(keyvaluearr[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out dParse))
                             {
                                 preferShootingThree = dParse;
                             }
@@ -123,7 +124,7 @@ public class MatchBotBehaviour
                     case ("prefershootingfour"):
                         {
                             dParse = preferShootingFour;
-                            if (double.TryParse(keyvaluearr[1], out dParse))
+                            if (double.TryParse(keyvaluearr[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out dParse))
                             {
                                 preferShootingFour = dParse;
                             }
@@ -132,7 +133,7 @@ public class MatchBotBehaviour
                     case ("preferpasstype"):
                         {
                             dParse = preferPassType;
-                            if (double.TryParse(keyvaluearr[1], out dParse))
+                            if (double.TryParse(keyvaluearr[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out dParse))
                             {
                                 preferPassType = dParse;
                             }

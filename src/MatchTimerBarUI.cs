@@ -40,6 +40,7 @@ public class MatchTimerBarUI : MonoBehaviour {
 		_lastMinutes = 1;
 		_currentMinute = 1;
 		_minClockMinutes = 1f;
+		bCatchingUp = false;
 		ResetClock();
 	}
 	

@@ -28,6 +28,10 @@ public class MatchViewActionIndicators : MonoBehaviour {
 		AwayIndicator.SetColor((MatchManager.CurrentMatch.AwayId == UserManager.MyUserId ? ThinkColorType.ThemeBlue : ThinkColorType.GreyDark),-1f,0f);
 		MatchView.MatchStateUpdated += MatchManager_MatchStateUpdated;
 	}
+
+	void OnDestroy() {
+		MatchView.MatchStateUpdated -= MatchManager_MatchStateUpdated;
+	}
 	
 	private void LifelineOverlay_LifelineOverlayInitializedForMe(bool obj) {
 		if(MatchView.CurrentMatch.LatestMove != null)

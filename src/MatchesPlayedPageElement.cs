@@ -57,8 +57,8 @@ public class MatchesPlayedPageElement : MonoBehaviour {
             // reused row from briefly showing an old title.
             CategoryName.text = string.Empty;
             Singleton<CategoryManager>.Instance.GetCategoryNew(result.CategoryId, result.LanguageId, (cat) => {
-                // The id check ignores a callback for a different category.
-                if(cat != null && cat.Id == result.CategoryId) {
+                // The id check ignores a callback for a different category or a row reused for a date.
+                if(cat != null && result != null && cat.Id == result.CategoryId) {
                     string name = cat.Title.ToUpper();
                     CategoryName.text = name;
                 }

@@ -119,12 +119,12 @@ public class PostMatchPageStatistics : MonoBehaviour
 
         // Choice 1 counts as correct, and choices 2 to 4 count as wrong; any other value is in
         // neither count.
-        int correctAnswersHome = match.Moves.Count(x => (x.UserId == match.HomeId ? x.Answer.Choice : x.OpponentAnswer.Choice) == 1);
-        int correctAnswersAway = match.Moves.Count(x => (x.UserId == match.AwayId ? x.Answer.Choice : x.OpponentAnswer.Choice) == 1);
+        int correctAnswersHome = match.Moves.Count(x => (x.UserId == match.HomeId ? x.Answer : x.OpponentAnswer)?.Choice == 1);
+        int correctAnswersAway = match.Moves.Count(x => (x.UserId == match.AwayId ? x.Answer : x.OpponentAnswer)?.Choice == 1);
         StatObjects[6].SetStatInt("PAGE_POSTMATCH_CORRECT_ANSWERS", correctAnswersHome, correctAnswersAway);
 
-        int wrongAnswersHome = match.Moves.Count(x => (x.UserId == match.HomeId ? x.Answer.Choice : x.OpponentAnswer.Choice) > 1 && (x.UserId == match.HomeId ? x.Answer.Choice : x.OpponentAnswer.Choice) < 5);
-        int wrongAnswersAway = match.Moves.Count(x => (x.UserId == match.AwayId ? x.Answer.Choice : x.OpponentAnswer.Choice) > 1 && (x.UserId == match.AwayId ? x.Answer.Choice : x.OpponentAnswer.Choice) < 5);
+        int wrongAnswersHome = match.Moves.Count(x => (x.UserId == match.HomeId ? x.Answer : x.OpponentAnswer)?.Choice > 1 && (x.UserId == match.HomeId ? x.Answer : x.OpponentAnswer)?.Choice < 5);
+        int wrongAnswersAway = match.Moves.Count(x => (x.UserId == match.AwayId ? x.Answer : x.OpponentAnswer)?.Choice > 1 && (x.UserId == match.AwayId ? x.Answer : x.OpponentAnswer)?.Choice < 5);
         StatObjects[7].SetStatInt("PAGE_POSTMATCH_WRONG_ANSWERS", wrongAnswersHome, wrongAnswersAway);
 
         // The conversion fractions are scaled to percent here, e.g. 0.75 becomes 75.

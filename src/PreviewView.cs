@@ -79,10 +79,10 @@ public class PreviewView : BaseView
           ImageSetting.IsProfileImage, AwayProfilePic);
         HomeFlag.sprite =
           Singleton<SpriteManager>.Instance.GetFlag(Singleton<CountryManager>.Instance.Countries.SingleOrDefault(
-            x => x.Id == MatchManager.CurrentMatch.HomeCountryId).FlagCode);
+            x => x.Id == MatchManager.CurrentMatch.HomeCountryId)?.FlagCode);
         AwayFlag.sprite =
           Singleton<SpriteManager>.Instance.GetFlag(Singleton<CountryManager>.Instance.Countries.SingleOrDefault(
-            x => x.Id == MatchManager.CurrentMatch.AwayCountryId).FlagCode);
+            x => x.Id == MatchManager.CurrentMatch.AwayCountryId)?.FlagCode);
         string homeManagerName = MatchManager.CurrentMatch.HomeFirstName + " " + MatchManager.CurrentMatch.HomeLastName;
         string awayManagerName = MatchManager.CurrentMatch.AwayFirstName + " " + MatchManager.CurrentMatch.AwayLastName;
         HomeManagerName.text = homeManagerName;

@@ -58,7 +58,7 @@ public class StandardQuestionButtons : MonoBehaviour
         _currentOptions = options;
         _currentOptionsURLs = images;
         // More than 4 options are cut to the first 4; if that drops the correct answer, it
-        // replaces the fourth so a right pick still exists.
+        // replaces the fourth, picture too, so a right pick still exists.
         if(_currentOptions.Count > 4)
         {
             DebugManager.LogWarning("Question has more than 4 answer possibilities (with images) !");
@@ -67,6 +67,8 @@ public class StandardQuestionButtons : MonoBehaviour
             {
                 _currentOptions.RemoveAt(3);
                 _currentOptions.Add(correct);
+                _currentOptionsURLs = images.Take(3).ToList();
+                _currentOptionsURLs.Add(images.ElementAtOrDefault(options.IndexOf(correct)));
             }
         }
         _currentCorrect = correct;
@@ -88,7 +90,7 @@ public class StandardQuestionButtons : MonoBehaviour
                 ImageButtonObjects[i].gameObject.SetActive(true);
                 // Indexes images with i, so images must have at least as many entries as the
                 // options shown. Image buttons start white rather than in the A/B colours.
-                SetButton(i, Color.white, TextColorUnanswered, _currentOptions[i], images[i]);
+                SetButton(i, Color.white, TextColorUnanswered, _currentOptions[i], _currentOptionsURLs[i]);
             }
             else
             {

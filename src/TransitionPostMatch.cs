@@ -88,11 +88,14 @@ public class TransitionPostMatch : BaseTransition {
     }
 
     void BaseView_ViewStaticEnableView(BaseView view) {
-        // Only the profile, quiz and search lists end the wait; other views leave the handler
+        // Only the list views restored above end the wait; other views leave the handler
         // subscribed.
         if (view.ViewType == Views.ScrollerProfile ||
             view.ViewType == Views.ScrollerQuiz ||
-            view.ViewType == Views.ScrollerSearch) {
+            view.ViewType == Views.ScrollerSearch ||
+            view.ViewType == Views.ScrollerNotifications ||
+            view.ViewType == Views.ScrollerNews ||
+            view.ViewType == Views.ScrollerMiniGames) {
             bOpenScrollerView = true;
             BaseView.ViewStaticEnableView -= BaseView_ViewStaticEnableView;
         }

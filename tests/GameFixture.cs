@@ -138,7 +138,7 @@ public class GameCollection : ICollectionFixture<GameFixture>
 /// <summary>
 /// Plays a match against the bot as a user would, through the game's own taps: asks for it on the
 /// Premier League category page, shoots at the bot's keeper whenever the ball is the user's, and
-/// answers each question right.
+/// answers each question right (or wrong, if asked).
 /// </summary>
 static class MatchDriver
 {
@@ -174,13 +174,13 @@ static class MatchDriver
     }
 
     /// <summary>Plays until the condition holds: shoots when the ball is the user's (unless not
-    /// aiming), answers each open question right.</summary>
-    public static bool PlayUntil(GameFixture fixture, Func<bool> done, float maxSeconds, bool aim = true)
+    /// aiming), answers each open question right (unless not).</summary>
+    public static bool PlayUntil(GameFixture fixture, Func<bool> done, float maxSeconds, bool aim = true, bool right = true)
     {
         return fixture.Host.RunUntil(() =>
         {
             if (done()) return true;
-            Act(aim);
+            Act(aim, right);
             return false;
         }, maxSeconds);
     }
@@ -188,7 +188,7 @@ static class MatchDriver
     static Move _shownMove;
     static float _shownAt;
 
-    static void Act(bool aim)
+    static void Act(bool aim, bool right)
     {
         var match = MatchManager.CurrentMatch;
         var move = MatchManager.Instance.MoveToBeSubmitted;
@@ -219,6 +219,7 @@ static class MatchDriver
             }
             var correct = match.Questions.Find(x => x.Id == move.QuestionId).CorrectAnswer.ToUpper();
             var index = buttons.ButtonTexts.FindIndex(x => x.text == correct);
+            if (!right && index >= 0) index = buttons.ButtonTexts.FindIndex(x => x.text != correct);
             // Once the buttons show this question's answers.
             if (index >= 0) Engine.Run(() => buttons.AnswerClick(index));
         }

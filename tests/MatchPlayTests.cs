@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using Think.Data.Models;
 using UnityEngine;
@@ -7,7 +8,7 @@ using static GameFixture;
 
 /// <summary>
 /// Playing a match against the bot (issue 7): a whole match to the final whistle, a forfeit, a
-/// lifeline's use, and a possession that runs out of time.
+/// lifeline's use, a possession that runs out of time, and the bot's answers and tuning.
 /// </summary>
 [Collection("game")]
 public class MatchPlayTests
@@ -124,12 +125,38 @@ public class MatchPlayTests
         try
         {
             MatchDriver.StartBotMatch(_fixture, false);
-            Assert.True(MatchDriver.PlayUntil(_fixture, () => MatchManager.IsMyTurn && MatchManager.MyClientState == ClientState.Moving && MatchManager.Instance.MoveToBeSubmitted == null, 120f, false));
+            // The clock hidden and shown again while it catches up after each move.
+            var clock = Active<MatchTimerBarUI>();
+            var moved = false;
+            Action onMoved = () => moved = true;
+            BallController.DoneAnimatingMove += onMoved;
+            BallController.DoneAnimatingGoal += onMoved;
+            try
+            {
+                Assert.True(MatchDriver.PlayUntil(_fixture, () =>
+                {
+                    if (moved) Engine.Run(() =>
+                    {
+                        moved = false;
+                        clock.gameObject.SetActive(false);
+                        clock.gameObject.SetActive(true);
+                    });
+                    return MatchManager.CurrentMatch.Moves.Count > 0 && MatchManager.IsMyTurn && MatchManager.MyClientState == ClientState.Moving && MatchManager.Instance.MoveToBeSubmitted == null;
+                }, 120f, false));
+            }
+            finally
+            {
+                BallController.DoneAnimatingMove -= onMoved;
+                BallController.DoneAnimatingGoal -= onMoved;
+            }
             var holder = MatchManager.CurrentMatch.State.InPossession;
             var start = Time.time;
+            var minute = clock.TimeText.text;
 
-            // The user does not aim: when the possession time is up the ball is fumbled.
+            // The user does not aim: when the possession time is up the ball is fumbled; the clock
+            // ran meanwhile.
             Assert.True(_fixture.Host.RunUntil(() => MatchManager.Instance.MoveToBeSubmitted != null, 20f));
+            Assert.NotEqual(minute, clock.TimeText.text);
             var move = MatchManager.Instance.MoveToBeSubmitted;
             Assert.True(Time.time - start >= MatchView.PossessionTimeMax);
             Assert.Equal(UserManager.MyUserId, move.UserId);
@@ -143,5 +170,59 @@ public class MatchPlayTests
             MatchDriver.SetTutorialHad(hadTutorial);
             MatchDriver.GiveUp(_fixture);
         }
+    }
+
+    [Fact]
+    public void BotAnsweringWrong_GivesAnotherWrongAnswerThanTheUser()
+    {
+        var hadTutorial = MatchDriver.SetTutorialHad(true);
+        string answeredKey = "questionsAnswered" + MatchDriver.PremierLeague, correctKey = "questionsCorrect" + MatchDriver.PremierLeague;
+        int answered = StorageManager.Load<int>(answeredKey), correct = StorageManager.Load<int>(correctKey);
+        // A user who has got no question of the category right: the bot answers wrong too, and
+        // after the user (the game's debug option).
+        StorageManager.Save(answeredKey, 1);
+        StorageManager.Save(correctKey, 0);
+        MatchTesting.Instance.DoAnswerAfterSeconds = true;
+        MatchTesting.Instance.AnswerAfterSeconds = 4;
+        try
+        {
+            MatchDriver.StartBotMatch(_fixture, false);
+            Assert.True(MatchDriver.PlayUntil(_fixture, () => MatchManager.CurrentMatch.Moves.Count >= 2, 120f, right: false));
+            foreach (var move in MatchManager.CurrentMatch.Moves)
+            {
+                var mine = move.UserId == UserManager.MyUserId;
+                Assert.Equal(2, (mine ? move.Answer : move.OpponentAnswer).Choice);
+                Assert.Equal(3, (mine ? move.OpponentAnswer : move.Answer).Choice);
+            }
+        }
+        finally
+        {
+            StorageManager.Save(answeredKey, answered);
+            StorageManager.Save(correctKey, correct);
+            MatchTesting.Instance.DoAnswerAfterSeconds = false;
+            MatchDriver.SetTutorialHad(hadTutorial);
+            MatchDriver.GiveUp(_fixture);
+        }
+    }
+
+    [Fact]
+    public void BotTuning_ReadsItsDecimalsAlikeOnADeviceWithADecimalComma()
+    {
+        var culture = CultureInfo.CurrentCulture;
+        MatchBotBehaviour behaviour = null;
+        Engine.Run(() =>
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                behaviour = new MatchBotBehaviour();
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+        });
+        // The seeded tuning's precision=0.8: a full roll at difficulty 4/3 aims at 0.8 itself.
+        Assert.Equal(0.8f, behaviour.GetPrecision(1f, 4f / 3f), 3);
     }
 }

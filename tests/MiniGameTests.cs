@@ -11,7 +11,7 @@ using static GameFixture;
 /// <summary>
 /// Mini games (issue 11): the entry page with the weekly highscores and the challenges, a
 /// name-search round to game over, the personal best, a challenge after a round, try again or
-/// leave, and a game without questions.
+/// leave, a game without questions, and the order of the questions.
 /// </summary>
 [Collection("game")]
 public class MiniGameTests
@@ -304,6 +304,18 @@ public class MiniGameTests
             Assert.True(NotificationManager.Instance.MessageText.gameObject.activeSelf);
             Assert.Equal(LanguageManager.Instance.GetString("MINIGAME_NO_QUESTIONS"), NotificationManager.Instance.MessageText.text);
             Engine.Run(NotificationManager.Instance.MessageOk);
+        }
+    }
+
+    [Fact]
+    public void QuestionsOfEqualUseCount_SortLeastUsedFirst_WithoutFailing()
+    {
+        // As a game's questions come: most never used, a few once.
+        var questions = Enumerable.Range(0, 40).Select(i => new QuestionBoolean { Id = Guid.NewGuid(), UseCount = i % 8 == 0 ? 1 : 0 }).ToList();
+        for (var i = 0; i < 3000; i++)
+        {
+            questions.Sort(new GettingDataFlow.QuestionBooleanSorter());
+            Assert.Equal(35, questions.FindIndex(x => x.UseCount == 1));
         }
     }
 }

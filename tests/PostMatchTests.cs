@@ -41,6 +41,8 @@ public class PostMatchTests
     {
         User opponent;
         var token = _fixture.NewPlayer("Chris", out opponent);
+        // A player who has not set a country.
+        opponent.CountryId = Guid.Empty;
         var user = UserManager.Instance.CurrentUser;
         var oldSeason = user.CurrentSeason;
         var season = new Season(UserManager.MyUserId, 1, Div(3));
@@ -53,6 +55,8 @@ public class PostMatchTests
             Engine.Run(() => page.RandomTap(true));
             Assert.True(_fixture.Host.RunUntil(() => { lock (Store) return Store.Requests.Values.Any(x => x.UserId == UserManager.MyUserId && x.MatchId == Guid.Empty); }, 5f));
             _fixture.Post(token, "matches/RequestMatchNew", new { request = new MatchRequest { Id = Guid.NewGuid(), UserId = opponent.Id, CategoryId = MatchDriver.PremierLeague, LanguageId = MatchDriver.English, IsRanked = true } });
+            Assert.True(_fixture.Host.RunUntil(() => NavigationManager.Instance.CurrentViewType == Views.Preview, 20f));
+            Assert.Equal(opponent.TeamName, Active<PreviewView>().AwayTeamName.text);
             Assert.True(_fixture.Host.RunUntil(() => NavigationManager.Instance.CurrentViewType == Views.Match, 20f));
             var match = MatchManager.CurrentMatch;
             Assert.Equal(opponent.Id, match.AwayId);
@@ -114,6 +118,8 @@ public class PostMatchTests
             Func<int, string> name = index => LanguageManager.Instance.GetString(Div(index).NameString).ToUpper();
             Assert.Contains(name(2), subHeader(3, Div(3).RelegationLimit));
             Assert.Contains(name(4), subHeader(3, 0));
+            // The top division has no promotion but does relegate.
+            Assert.Contains(name(2), subHeader(1, Div(1).RelegationLimit - 1));
             Assert.Equal(LanguageManager.Instance.GetString("PAGE_DIVISION_POINTS_FROM_TITLE").Replace("{points}", "14").ToUpper(), subHeader(1, Div(1).WinLimit - 14));
         }
         finally
