@@ -279,15 +279,17 @@ public class LifelinePanel : MonoBehaviour
     {
         var timer = 0.3f;
         var totalTimer = timer;
+        // Kept per flight, as a later flight sets the shared fields anew.
+        var from = originPos;
+        var to = targetPos;
+        var scale = targetScale;
 
         while (timer > 0f)
         {
             timer -= MatchTime.deltaTime;
 
-            // originPos and targetPos are shared fields, so overlapping flights all read the
-            // latest values.
-            _used.localPosition = Vector3.Lerp(originPos, targetPos, 1f - (timer / totalTimer));
-            _used.localScale = Vector3.Lerp(Vector3.zero, targetScale, 1f - (timer / totalTimer));
+            _used.localPosition = Vector3.Lerp(from, to, 1f - (timer / totalTimer));
+            _used.localScale = Vector3.Lerp(Vector3.zero, scale, 1f - (timer / totalTimer));
 
 
             yield return null;

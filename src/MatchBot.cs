@@ -743,7 +743,7 @@ public class MatchBot : Singleton<MatchBot> {
 				yield return null;
 			}
 			
-			if (!QuestionOverlay._haveAnswered && answeratthesametime) {
+			if (QuestionOverlay._haveAnswered && answeratthesametime) {
 				while(!QuestionOverlay._haveAnswered) {
 					yield return null;
 				}

@@ -31,6 +31,10 @@ public class MatchTime : Singleton<MatchTime> {
 	}
 
 	public static void SetTimeScale ( float desiredTimeScale, float forMaxDuration = float.MaxValue ) {
+		// A running ease would overwrite the new scale, so it is stopped.
+		if ( Instance.cr_resettimescaleovertime != null ) {
+			Instance.StopCoroutine ( Instance.cr_resettimescaleovertime );
+		}
 		_timeScale = desiredTimeScale;
 		_timeScaleReset = Time.time + forMaxDuration;
 	}
