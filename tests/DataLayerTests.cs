@@ -108,7 +108,7 @@ public class DataLayerTests
     [Fact]
     public void ServerModels_KeepTaglineTranslations_AndTellARefundFromACustomization()
     {
-        var danish = new Guid("746fb67f-2467-483a-807b-2e01e74ff98b");
+        var danish = GameConstants.LanguageId_DANISH;
         Category category;
         lock (Store) category = Store.Categories.Find(x => x.Id == MatchDriver.PremierLeague);
         var refund = new TransactionVirtual { Id = Guid.NewGuid(), TransactionType = TransactionTypeVirtual.MATCHREFUND };

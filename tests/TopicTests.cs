@@ -63,7 +63,7 @@ public class TopicTests
     public void CategoryPage_OpenedWhileAQuizLoads_KeepsTheCategoryLastOpened()
     {
         // A quiz published after the game fetched its quizzes is fetched when opened from a topic.
-        var quiz = new Think.Data.Models.Category { Id = Guid.NewGuid(), LanguageId = new Guid("746fb67f-2467-483a-807b-2e01e74ff98b"), Title = "Superliga", Active = true };
+        var quiz = new Think.Data.Models.Category { Id = Guid.NewGuid(), LanguageId = Think.Data.Models.GameConstants.LanguageId_DANISH, Title = "Superliga", Active = true };
         lock (Store) Store.Categories.Add(quiz);
         _fixture.GoHome();
         Think.Data.Models.Category premierLeague = null;
